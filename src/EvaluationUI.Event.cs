@@ -1,0 +1,6 @@
+using UnityEngine;
+using DG.Tweening;
+
+public partial class EvaluationUI : EvaluationUIBase
+{
+}
