@@ -19,6 +19,7 @@ public class UIManager_GetUIClass
             case "GameOverUI": gameUI = new GameOverUI(); break;
             case "SettingUI": gameUI = new SettingUI(); break;
             case "EvaluationUI": gameUI = new EvaluationUI(); break;
+            case "AboutUsUI": gameUI = new AboutUsUI(); break;
             default: break;
         }
 

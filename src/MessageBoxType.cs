@@ -1,0 +1,9 @@
+/// <summary>
+/// Which buttons HintMessageBoxUI shows.
+/// </summary>
+public enum MessageBoxType
+{
+    None,
+    Yes,
+    YesAndNo,
+}

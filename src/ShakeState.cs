@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a ShakeInstance is still shaking.
+/// </summary>
+public enum ShakeState
+{
+    normal,
+    deactive,
+}

@@ -1,0 +1,30 @@
+// Stand-in for UnityEngine.Events (engine not available here): UnityAction delegates and UnityEvent with runtime listeners.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    // The listener list is [NonSerialized]: Instantiate builds the copy with the parameterless ctor, so a copy starts with none.
+    [Serializable]
+    public class UnityEvent
+    {
+        [NonSerialized] List<UnityAction> calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) { calls.Add(call); }
+        public void RemoveListener(UnityAction call) { calls.Remove(call); }
+        public void RemoveAllListeners() { calls.Clear(); }
+        public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0>
+    {
+        [NonSerialized] List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
+        public void RemoveAllListeners() { calls.Clear(); }
+        public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
+    }
+}
