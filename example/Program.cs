@@ -13,26 +13,40 @@ namespace Host
 {
     class HostError : Exception { public HostError(string m) : base(m) { } }
 
-    static class Program
+    public static class Program
     {
         static int Main()
         {
+            Start();
+            string line;
+            while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null && Execute(line)) { }
+            Stop();
+            return 0;
+        }
+
+        public static void Start()
+        {
             Scene.Build();
             Frames(1);
-            string line;
-            while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
-            {
-                var a = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-                if (a.Length == 0 || a[0].StartsWith("#")) continue;
-                Console.WriteLine("> " + string.Join(" ", a));
-                if (a[0] == "quit") break;
-                try { Run(a); }
-                catch (HostError e) { Console.WriteLine("[Host] " + e.Message); }
-                catch (Exception e) { Console.WriteLine("[Exception] " + e); }
-            }
+        }
+
+        // Runs one command line; false once it is "quit".
+        public static bool Execute(string line)
+        {
+            var a = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (a.Length == 0 || a[0].StartsWith("#")) return true;
+            Console.WriteLine("> " + string.Join(" ", a));
+            if (a[0] == "quit") return false;
+            try { Run(a); }
+            catch (HostError e) { Console.WriteLine("[Host] " + e.Message); }
+            catch (Exception e) { Console.WriteLine("[Exception] " + e); }
+            return true;
+        }
+
+        public static void Stop()
+        {
             if (EngineHost.QuitRequested) Console.WriteLine("[Host] the game quit");
             else Application.Quit();
-            return 0;
         }
 
         static void Frames(int n)

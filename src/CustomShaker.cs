@@ -69,8 +69,9 @@ public class CustomShaker : MonoBehaviour {
             }
             else if (instance.CurrentState != ShakeState.deactive)
             {
-                posShake += CameraUtilities.MultiplyVectors(instance.Update(), instance.Pos);
-                rotShake += CameraUtilities.MultiplyVectors(instance.Update(), instance.Rot);
+                Vector3 shake = instance.Update();
+                posShake += CameraUtilities.MultiplyVectors(shake, instance.Pos);
+                rotShake += CameraUtilities.MultiplyVectors(shake, instance.Rot);
             }
         }
 

@@ -97,9 +97,9 @@ public class GameOverUI : GameOverUIBase
 
     private void DOAnim()
     {
-        // By the time this popup shows, CurrentEnterLv has already moved on to the next level, so
-        // the finished level is one less.
-        int lv = MonoSingleton<PlayerData>.Instance.CurrentEnterLv - 1;
+        // The finished level is the one MyGameManager played: CurrentEnterLv has already moved on,
+        // except at the last level, where NextLevel leaves it.
+        int lv = MonoSingleton<MyGameManager>.Instance.CurrentLevelIndex;
         int count = MonoSingleton<PlayerData>.Instance.GetLevelData(lv).stars;
 
         // The coroutine runs on Main rather than on this window, so OnClose has to stop it through

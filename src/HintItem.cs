@@ -51,6 +51,7 @@ public class HintItem : MonoBehaviour
         else
         {
             this.Img_ItemIcon.gameObject.SetActive(false);
+            this.Txt_info2.text = string.Empty;
         }
 
         // Shifting left by half the extra width centres the whole row: a 60 px icon and 40 px text

@@ -17,6 +17,7 @@ public class MyGameManager : MonoSingleton<MyGameManager>
     private ColoredBlock _currentSelectBlock;
 
     private int _currentLevelIndex = 1;
+    public int CurrentLevelIndex { get { return _currentLevelIndex; } }
 
     private Vector2 _startMoveMousePos;
     private float MinMoveDistance = Screen.width * 0.02f;

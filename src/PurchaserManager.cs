@@ -187,6 +187,7 @@ public class PurchaserManager
         // Reports the product price, its id, a count of 1, and the product's num as the coin
         // value.
         InlandSdkTools.instance.Pay(findproduct.price, findproduct.productId, 1, findproduct.num);
+        AddMonetary(findproduct.price);
         // Clears the pending state so BuyProductID accepts the next purchase.
         BuyCallBack = null;
     }

@@ -63,13 +63,13 @@ public class UIDynamic : MonoBehaviour
     }
 
     /// <summary>
-    /// Scrolls so that the row of index is at the top, or to the end when the rest is shorter
-    /// than the viewport.
+    /// Scrolls so that the row of the index-th item counted from 1 (LevelsUI passes a level
+    /// number) is at the top, or to the end when the rest is shorter than the viewport.
     /// </summary>
     public void JumpToIndex(int index)
     {
         Setup();
-        _offset = Mathf.Clamp(Mathf.Max(0, index) / _columns * _itemSize.y, 0f, MaxOffset);
+        _offset = Mathf.Clamp(Mathf.Max(0, index - 1) / _columns * _itemSize.y, 0f, MaxOffset);
         SetScrollbar();
         Refresh(false);
     }
@@ -191,6 +191,8 @@ public class UIDynamic : MonoBehaviour
             }
 
             Place(item, index);
+            // Named by index, so a host session can pick one item by path.
+            item.name = "Item" + index;
             if (UpdateItem != null)
                 UpdateItem(item, index);
         }

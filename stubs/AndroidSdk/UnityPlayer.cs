@@ -33,7 +33,8 @@ namespace AndroidSdk
     [JavaClass("android.os.Build$VERSION")]
     public static class BuildVersion
     {
-        public static int SDK_INT = 28;
+        static int sdkInt = 28;
+        public static int SDK_INT { get { System.Console.WriteLine("[SDK] Build$VERSION.SDK_INT = " + sdkInt); return sdkInt; } set { sdkInt = value; } }
     }
 
     [JavaClass("android.content.Intent")]

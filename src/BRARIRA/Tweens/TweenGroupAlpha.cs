@@ -21,9 +21,9 @@ namespace BRARIRA.Tweens
 
         public override void ResetTween()
         {
+            base.ResetTween();
             if (_group != null)
             {
-                // Only the start alpha is restored here.
                 _group.alpha = Original;
             }
         }

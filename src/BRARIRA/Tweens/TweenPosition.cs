@@ -13,6 +13,7 @@ namespace BRARIRA.Tweens
 
         public override void ResetTween()
         {
+            base.ResetTween();
             transform.localPosition = Original;
         }
 

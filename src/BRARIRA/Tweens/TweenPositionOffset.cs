@@ -20,6 +20,7 @@ namespace BRARIRA.Tweens
 
         public override void ResetTween()
         {
+            base.ResetTween();
             _rect.anchoredPosition = Original;
         }
 

@@ -14,6 +14,7 @@ namespace BRARIRA.Tweens
 
         public override void ResetTween()
         {
+            base.ResetTween();
             transform.eulerAngles = Original;
         }
 
