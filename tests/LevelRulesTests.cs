@@ -149,12 +149,10 @@ public class LevelRulesTests
         }, Said(nameof(Undo)));
     }
 
-    static void Stars()
+    // The star bands themselves are RulesTests.StarsFollowTheLevelsTargetTime.
+    static void PassLevels()
     {
         var p = MonoSingleton<PlayerData>.Instance;
-        Say(p.CountLevelStars(5, 1000), p.CountLevelStars(20, 49.9f), p.CountLevelStars(20, 50), p.CountLevelStars(20, 100),
-            p.CountLevelStars(20, 100.5f), p.CountLevelStars(64, 39.9f), p.CountLevelStars(64, 40), p.CountLevelStars(64, 80),
-            p.CountLevelStars(64, 80.5f));
         foreach (var run in new[] { Tuple.Create(20, 60f), Tuple.Create(20, 70f), Tuple.Create(20, 30f), Tuple.Create(30, 200f) })
         {
             p.PassLevel(run.Item1, run.Item2);
@@ -164,9 +162,9 @@ public class LevelRulesTests
     }
 
     [Fact]
-    public void StarsByTimeAndPassLevelKeepsOnlyAFasterTime()
+    public void PassLevelKeepsOnlyAFasterTimeAndAdjustsTheStarTotal()
     {
-        Assert.Equal(new[] { "3 3 2 2 1 3 2 2 1", "20 60 2 2", "20 60 2 2", "20 30 3 3", "30 200 1 4" }, Said(nameof(Stars)));
+        Assert.Equal(new[] { "20 60 2 2", "20 60 2 2", "20 30 3 3", "30 200 1 4" }, Said(nameof(PassLevels)));
     }
 
     static void LastAndLockedLevels()

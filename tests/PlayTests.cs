@@ -55,9 +55,13 @@ public class PlayTests
         }
 
         // Folds (block, dir) that fill the board, each copy landing on cells of its own solution colour.
+        HashSet<string> dead = new HashSet<string>();
+
         public List<int[]> Solve()
         {
             if (Full) return new List<int[]>();
+            var key = string.Join(",", Cells);
+            if (dead.Contains(key)) return null;
             foreach (var k in Blocks.ToList())
                 for (int dir = 1; dir <= 4; dir++)
                 {
@@ -68,6 +72,7 @@ public class PlayTests
                     foreach (var i in to) Cells[i] = -1;
                     if (rest != null) { rest.Insert(0, new[] { k, dir }); return rest; }
                 }
+            dead.Add(key);
             return null;
         }
 
@@ -107,12 +112,12 @@ public class PlayTests
     static int CountOf(string text, string pattern) { return Regex.Matches(text, pattern).Count; }
 
     // Touches a block of colour k where the dump shows it and swipes in dir, then lets the fold settle.
-    static void Swipe(int k, int dir)
+    static void Swipe(int k, int dir, string wait = "0.7")
     {
         var m = Regex.Match(Do("dump"), "block " + k + @" at \((-?\d+),(-?\d+)\)");
         int x = int.Parse(m.Groups[1].Value), y = int.Parse(m.Groups[2].Value);
         int dx = dir == 3 ? -150 : dir == 4 ? 150 : 0, dy = dir == 1 ? 150 : dir == 2 ? -150 : 0;
-        Do(string.Format("down {0} {1}\nmove {2} {3}\nup\nwait 0.7", x, y, x + dx, y + dy));
+        Do(string.Format("down {0} {1}\nmove {2} {3}\nup\nwait {4}", x, y, x + dx, y + dy, wait));
     }
 
     static void Play(List<int[]> moves) { foreach (var m in moves) Swipe(m[0], m[1]); }
@@ -178,13 +183,19 @@ public class PlayTests
         {
             var k = board.Blocks.First(b => board.Fold(b, dir) != null);
             int before = CountOf(Do("dump"), "block " + k + " at");
-            Swipe(k, dir);
-            Console.WriteLine("FOLD " + dir + " " + (CountOf(Do("dump"), "block " + k + " at") - before));
+            Swipe(k, dir, "0");
+            bool anim = GameObject.Find("newMovie") != null;
+            Do("wait 0.55");
+            bool shake = GameObject.Find("CameraShaker").transform.localPosition != Vector3.zero;
+            Do("wait 0.5");
+            Console.WriteLine("FOLD " + dir + " anim " + anim + " shake " + shake + " new " + (CountOf(Do("dump"), "block " + k + " at") - before));
             Do("click " + Game + "BottomObj/UndoBtn\nwait 0.7");
         }
         var blocked = board.Blocks.SelectMany(b => Enumerable.Range(1, 4).Select(d => new[] { b, d })).First(m => board.Fold(m[0], m[1]) == null);
         var start = Blocks(Do("dump"));
-        Swipe(blocked[0], blocked[1]);
+        Swipe(blocked[0], blocked[1], "0");
+        Console.WriteLine("BLOCKED anim " + (GameObject.Find("newMovie") != null));
+        Do("wait 0.7");
         Console.WriteLine("BLOCKED same " + (Blocks(Do("dump")) == start) + " moves " + MonoSingleton<MyGameManager>.Instance.GetCurrentLevel().CurrentActionIndex);
         Host.Program.Stop();
     }
@@ -193,7 +204,8 @@ public class PlayTests
     public void SwipesFoldABlockEachWayAndABlockedFoldChangesNothing()
     {
         var log = GameRun.Play(FoldEachWay, null, FourWayLevel().ToString());
-        for (int dir = 1; dir <= 4; dir++) Assert.Matches("FOLD " + dir + " [1-9]", log);
+        for (int dir = 1; dir <= 4; dir++) Assert.Matches("FOLD " + dir + " anim True shake True new [1-9]", log);
+        Assert.Contains("BLOCKED anim True", log);
         Assert.Contains("BLOCKED same True moves 0", log);
         Clean(log);
     }

@@ -1,69 +1,152 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using AndroidSdk;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the SDK jobs, from the game's start through the host to the SDK stand-in and back.
+// Issue 5's jobs: from the game's start through the host to the SDK stand-in ("[SDK] ..." lines) and
+// its answers back; then the rules they rest on.
 public class SdkTests
 {
     const string Menu = "/UIRoot/BottomCanvas/MenuUI/FadeObj/";
-    const string Levels = "/UIRoot/MiddleCanvas/LevelsUI/FadeObj/";
     const string Game = "/UIRoot/MiddleCanvas/GameUI/FadeObj/";
     const string Rate = "/UIRoot/TopCanvas/EvaluationUI/";
     const string About = "/UIRoot/TopCanvas/AboutUsUI/";
+    const string ToLevels = "click " + Menu + "MiddleObj/SelectLevelBtn\nclick /UIRoot/MiddleCanvas/LevelsUI/FadeObj/GoHomeBtn\n";
+    const string ToGame = "click " + Menu + "MiddleObj/EnterGameBtn\nwait 0.5\n";
 
-    static string Clean(string log, string name)
+    // No exception, no refused host command, no error but the ones the game logs as written.
+    static string Clean(string log, params string[] errors)
     {
-        File.WriteAllText("/tmp/sdk_" + name + ".log", log);
         Assert.DoesNotContain("[Exception]", log);
+        Assert.DoesNotContain("[Host]", log.Replace("[Host] the game quit", ""));
+        Assert.DoesNotContain("[Error]", errors.Aggregate(log, (l, e) => l.Replace("[Error] " + e, "")));
         return log;
     }
 
-    static int Count(string log, string s)
+    static int Count(string log, string s) { return Regex.Matches(log, Regex.Escape(s)).Count; }
+
+    // What follows each marker line "=name" in the log, up to the next marker.
+    static string[] Parts(string log, string name) { return log.Replace("\r", "").Split(new[] { "\n=" + name + " " }, StringSplitOptions.None).Skip(1).Select(p => p.Split(new[] { "\n=" }, 2, StringSplitOptions.None)[0]).ToArray(); }
+
+    // The values marked under name, in order.
+    static string Values(string log, string name) { return string.Join(" ", Parts(log, name).Select(p => p.Split('\n')[0].Trim())); }
+
+    static void Mark(string name, object v) { Console.WriteLine("=" + name + " " + v); }
+
+    // Marks a part of the log, then types lines into the running game.
+    static void Do(string name, string lines) { Mark(name, ""); GameRun.Type(lines); }
+    static void Do(string lines) { GameRun.Type(lines); }
+
+    // A dump, not printed to the log.
+    static string Look()
     {
-        int n = 0;
-        for (int i = log.IndexOf(s, StringComparison.Ordinal); i >= 0; i = log.IndexOf(s, i + 1, StringComparison.Ordinal)) n++;
-        return n;
+        var log = Console.Out;
+        var w = new StringWriter();
+        Console.SetOut(w);
+        GameRun.Type("dump");
+        Console.SetOut(log);
+        return w.ToString();
     }
 
-    static void Print(string what, object v) { Console.WriteLine("=" + what + " " + v); }
+    // What MyGameManager.Update does once a swipe fills the board: the level is passed.
+    static void PassLevel(string close = "Root/btn_nexttip")
+    {
+        MonoSingleton<MyGameManager>.Instance.OnLevelPassed(1f);
+        Do("wait 3.5");
+        bool rating = Singleton<UIManager>.Instance.IsTheUIShowing("EvaluationUI");
+        Mark("rating", rating);
+        Do((rating ? "click " + Rate + close + "\nwait 0.5\n" : "") + "click /UIRoot/TopCanvas/GameOverUI/boxbg/OK\nwait 0.5");
+    }
+
+    // Swipes the first block that can fold (the game's own rule) without filling the board.
+    static void Fold()
+    {
+        var lv = MonoSingleton<MyGameManager>.Instance.GetCurrentLevel();
+        int empty = lv.getData().LevelGridInfo.Sum(c => c.Count(v => v == -1));
+        foreach (var k in lv.GetColoredBlockIndexes())
+            for (int d = 1; d <= 4; d++)
+                if (lv.CanCopyBlockAtDir((CopyDirection)d, lv.GetColoredBlockByIndex(k)) && lv.GetColoredBlockByIndex(k).childBlockPositions.Count < empty)
+                {
+                    var m = Regex.Match(Look(), "block " + k + @" at \((-?\d+),(-?\d+)\)");
+                    int x = int.Parse(m.Groups[1].Value), y = int.Parse(m.Groups[2].Value);
+                    Do(string.Format("down {0} {1}\nmove {2} {3}\nup\nwait 0.7", x, y, x + (d == 3 ? -150 : d == 4 ? 150 : 0), y + (d == 1 ? 150 : d == 2 ? -150 : 0)));
+                    return;
+                }
+    }
 
     [Fact]
     public void BannerIsAskedAtStart()
     {
-        var log = Clean(GameRun.Play("wait 1"), "banner");
-        Assert.Contains("[SDK] hasAwardVideoAD(tips)", log);
-        Assert.Contains("[SDK] openBannerADBottom()", log);
+        var log = Clean(GameRun.Play("wait 1")).Replace("\r", "");
+        Assert.Contains("[SDK] includeAD()\n[SDK] openBannerADBottom()", log);
     }
 
     [Fact]
-    public void EverySecondReturnHomeAndIdleMenuShowInterstitials()
+    public void InterstitialsEverySecondReturnHomeAfterFourPassesAndOnAnIdleMenu()
     {
-        var log = Clean(GameRun.Play(Interstitials), "interstitials");
-        Assert.Equal(3, Count(log, "[SDK] openInterstitialAD(home)"));
-        Assert.Contains("=home after 1 2 3 5 6 7? 1 0 1 0 1 0", log.Replace("\r", ""));
-        Assert.Contains("[SDK] openInterstitialAD(noaction)", log);
+        var log = Clean(GameRun.Play(Interstitials));
+        Assert.Equal(new[] { 0, 1, 0, 1, 0, 1 }, Parts(log, "home").Select(p => Count(p, "[SDK] openInterstitialAD(home)")));
+        Assert.Equal(new[] { 0, 0, 0, 1 }, Parts(log, "rating").Select(p => Count(p, "[SDK] showInterstitialVideoAd(end)")));
+        Assert.Equal(1, Count(Parts(log, "idle")[0], "[SDK] openInterstitialAD(noaction)"));
+        Assert.Equal(1, Count(log, "[SDK] openInterstitialAD(noaction)"));
     }
 
     static void Interstitials()
     {
         Host.Program.Start();
-        var ui = Singleton<UIManager>.Instance;
-        for (int i = 0; i < 2; i++)
+        foreach (var from in new[] { "levels", "game", "setting", "levels", "game", "setting" })
         {
-            GameRun.Type("click " + Menu + "MiddleObj/SelectLevelBtn\nclick " + Levels + "GoHomeBtn");
-            ui.ShowGameUI("SettingUI");
-            GameRun.Type("click /UIRoot/MiddleCanvas/SettingUI/GoHomeBtn");
+            if (from == "levels") Do("home", ToLevels);
+            if (from == "game") Do("home", ToGame + "click " + Game + "GoHomeBtn");
+            if (from == "setting") { Mark("home", ""); Singleton<UIManager>.Instance.ShowGameUI("SettingUI"); Do("click /UIRoot/MiddleCanvas/SettingUI/GoHomeBtn"); }
         }
-        GameRun.Type("wait 46");
+        Do("pass", ToGame);
+        for (int i = 1; i <= 4; i++) PassLevel();
+        Do("idle", "click " + Game + "GoHomeBtn\nwait 46");
+        Host.Program.Stop();
+    }
+
+    [Fact]
+    public void RewardVideosFromGameUIGiveHintSkipReplayAndUndoRefill()
+    {
+        var log = Clean(GameRun.Play(Rewards));
+        var p = Parts(log, "video");
+        Assert.Contains("[SDK] openAwardVideoAD(tips)", p[0]);
+        Assert.Contains("[SDK] CustomEvent(AD_Finish_tips)", p[0]);
+        Assert.Contains("[SDK] CustomEventMap(hint_reward, level, 1)", p[0]);
+        Assert.Contains("[SDK] openAwardVideoAD(skip)", p[1]);
+        Assert.Contains("[SDK] CustomEventMap(skip_reward, level, 1)", p[1]);
+        Assert.Contains("Title text=\"Level 2\"", p[1]);
+        Assert.Contains("[SDK] openAwardVideoAD(reset)", p[2]);
+        Assert.Contains("[SDK] CustomEventMap(restart_reward, level, 2)", p[2]);
+        Assert.Contains("[SDK] CustomEventMap(restart, level, 2)", p[2]);
+        var undo = Parts(log, "undo");
+        Assert.Equal(new[] { "2", "1", "", "3" }, undo.Select(s => Regex.Match(s, "Count\\s+Text text=\"(\\d)\"").Groups[1].Value));
+        Assert.Equal(new[] { 0, 0, 0, 1 }, undo.Select(s => Count(s, "[SDK] openAwardVideoAD(back)")));
+        Assert.Contains("[SDK] CustomEventMap(undo_reward, level, 2)", undo[3]);
+    }
+
+    static void Rewards()
+    {
+        Host.Program.Start();
+        Do(ToGame);
+        foreach (var btn in new[] { "BottomObj/HintBtn", "BottomObj/SkipBtn", "ReplayBtn" })
+            Do("video", "click " + Game + btn + "\nwait 0.7\ndump " + Game + "Title");
+        for (int i = 0; i < 4; i++)
+        {
+            Fold();
+            Do("undo", "click " + Game + "BottomObj/UndoBtn\nwait 0.7\ndump " + Game + "BottomObj/UndoBtn");
+        }
         Host.Program.Stop();
     }
 
     [Fact]
     public void NoAdsPurchaseAnsweredUnpaidIsClearedAndAskedAgain()
     {
-        var log = Clean(GameRun.Play("wait 1\nclick " + Menu + "BottomObj/NoAdsBtn\nclick " + Menu + "BottomObj/NoAdsBtn\ndump " + Menu + "BottomObj"), "unpaid");
+        var log = Clean(GameRun.Play("wait 1\nclick " + Menu + "BottomObj/NoAdsBtn\nclick " + Menu + "BottomObj/NoAdsBtn\ndump " + Menu + "BottomObj"));
         Assert.Equal(2, Count(log, "[SDK] pay(6, 1, 去广告, 永久去除被动广告)"));
         Assert.Equal(2, Count(log, "[Log] 购买失败回调cancelled: 1"));
         Assert.DoesNotContain("pay3", log);
@@ -72,15 +155,17 @@ public class SdkTests
     }
 
     [Fact]
-    public void PaidNoAdsPurchaseHidesBannerStopsInterstitialsAndNoAdsButton()
+    public void PaidNoAdsPurchaseHidesTheBannerStopsInterstitialsAndTheNoAdsButton()
     {
-        var log = Clean(GameRun.Play(Paid), "paid");
-        var after = log.Substring(log.IndexOf("=paid"));
-        Assert.Contains("[SDK] pay3(6, 1, 1, 1)", after);
-        Assert.Contains("[SDK] closeBannerAD()", after);
-        Assert.DoesNotContain("openInterstitialAD", after);
-        Assert.DoesNotContain("[SDK] pay(", after.Substring(after.IndexOf("=home")));
-        log = Clean(GameRun.Play(PaidBefore), "paid2");
+        var log = Clean(GameRun.Play(Paid), "这里处理本地消费记录  以及友盟支付信息上传统计");
+        var p = Parts(log, "paid");
+        Assert.Contains("[SDK] pay(6, 1, 去广告, 永久去除被动广告)", p[0]);
+        Assert.Contains("[SDK] pay3(6, 1, 1, 1)", p[0]);
+        Assert.Contains("[SDK] closeBannerAD()", p[0]);
+        Assert.DoesNotContain("[SDK] pay(", p[1]);
+        Assert.Contains("Call back to home Interstitial", p[1]);
+        Assert.DoesNotContain("Interstitial", p[1].Replace("Call back to home Interstitial", "") + string.Concat(Parts(log, "rating")));
+        log = Clean(GameRun.Play(PaidAtStart));
         Assert.DoesNotContain("NoAdsBtn", log);
         Assert.Contains("IAPBtn", log);
     }
@@ -89,168 +174,251 @@ public class SdkTests
     {
         Host.Program.Start();
         SdkActivity.AnswerPaid();
-        Print("paid", "");
-        GameRun.Type("click " + Menu + "BottomObj/NoAdsBtn\nwait 0.1");
-        Print("home", "");
-        GameRun.Type("click " + Menu + "BottomObj/NoAdsBtn\nclick " + Menu + "MiddleObj/SelectLevelBtn\nclick " + Levels + "GoHomeBtn\nclick " + Menu + "MiddleObj/SelectLevelBtn\nclick " + Levels + "GoHomeBtn\nwait 46");
+        Do("paid", "click " + Menu + "BottomObj/NoAdsBtn\nwait 0.1");
+        Do("paid", "click " + Menu + "BottomObj/NoAdsBtn\n" + ToLevels + ToGame + "click " + Game + "GoHomeBtn\nwait 46\n" + ToGame);
+        for (int i = 1; i <= 4; i++) PassLevel();
         Host.Program.Stop();
     }
 
-    static void PaidBefore()
+    static void PaidAtStart()
     {
         SdkActivity.AnswerPaid(6);
         Host.Program.Start();
-        GameRun.Type("dump " + Menu + "BottomObj");
+        Do("dump " + Menu + "BottomObj");
         Host.Program.Stop();
     }
 
     [Fact]
-    public void RateUsOpensEvaluationAndAgreeGoesToMarket()
+    public void RatingOpensFromRateUsAndAfterLevels5And10UntilRatedAndAgreeGoesToMarket()
     {
-        var log = Clean(GameRun.Play(Rating), "rating");
-        Assert.Contains("=evaluated False", log);
-        Assert.Contains("[SDK] gotoMarket()", log);
-        Assert.Contains("=evaluated True", log);
-        Assert.Equal(new[] { "True", "False", "True", "False", "True", "False" }, Grab(log, "=shown "));
+        var log = Clean(GameRun.Play(Rating));
+        Assert.Equal("True False True False", Values(log, "shown"));
+        Assert.Equal("False False False False True False", Values(log, "rating"));
+        Assert.Equal("False True", Values(log, "evaluated"));
+        Assert.Equal(1, Count(log, "[SDK] gotoMarket()"));
+        Assert.Contains("[SDK] gotoMarket()", Parts(log, "rating")[4]);
+        Assert.Equal("True", Values(Clean(GameRun.Play(RatingAt10)), "rating"));
     }
 
-    static string[] Grab(string log, string key)
+    // Starts at level n, unlocked through PlayerData as progress would.
+    static void StartAt(int n)
     {
-        var r = new System.Collections.Generic.List<string>();
-        foreach (var l in log.Split('\n')) if (l.StartsWith(key)) r.Add(l.Substring(key.Length).Trim());
-        return r.ToArray();
+        Host.Program.Start();
+        MonoSingleton<PlayerData>.Instance.CurrentUnlockLevel = n;
+        MonoSingleton<PlayerData>.Instance.ManualLevel(n);
+        Do(ToGame);
+    }
+
+    static void RatingAt10()
+    {
+        StartAt(10);
+        PassLevel();
+        Host.Program.Stop();
     }
 
     static void Rating()
     {
         Host.Program.Start();
-        var ui = Singleton<UIManager>.Instance;
-        var pd = MonoSingleton<PlayerData>.Instance;
-        foreach (var close in new[] { "btn_BGClose", "Root/btn_nexttip", "Root/btn_agree" })
+        foreach (var close in new[] { "btn_BGClose", "Root/btn_nexttip" })
         {
-            Print("evaluated", pd.IsPlayerEvaluated());
-            GameRun.Type("click " + Menu + "BottomObj/RateUsBtn\nwait 0.5");
-            Print("shown", ui.IsTheUIShowing("EvaluationUI"));
-            GameRun.Type("click " + Rate + close + "\nwait 0.5");
-            Print("shown", ui.IsTheUIShowing("EvaluationUI"));
+            Do("click " + Menu + "BottomObj/RateUsBtn\nwait 0.5");
+            Mark("shown", Singleton<UIManager>.Instance.IsTheUIShowing("EvaluationUI"));
+            Do("click " + Rate + close + "\nwait 0.5");
+            Mark("shown", Singleton<UIManager>.Instance.IsTheUIShowing("EvaluationUI"));
         }
-        Print("evaluated", pd.IsPlayerEvaluated());
+        Mark("evaluated", MonoSingleton<PlayerData>.Instance.IsPlayerEvaluated());
+        Do(ToGame);
+        for (int i = 1; i <= 4; i++) PassLevel();
+        PassLevel("Root/btn_agree");
+        Mark("evaluated", MonoSingleton<PlayerData>.Instance.IsPlayerEvaluated());
+        Do("click " + Game + "GoHomeBtn");
+        MonoSingleton<PlayerData>.Instance.CurrentUnlockLevel = 10;
+        MonoSingleton<PlayerData>.Instance.ManualLevel(10);
+        Do(ToGame);
+        PassLevel();
         Host.Program.Stop();
     }
 
-    [Fact]
-    public void EvaluationAppOpensStoreForFourOrFiveStarsElseHint46()
-    {
-        var log = Clean(GameRun.Play(RateApp), "rateapp");
-        Assert.Contains("=stars 11100", log);
-        Assert.Contains("=hint46 True", log);
-        Assert.Contains("[SDK] startActivity(android.intent.action.VIEW, market://details?id=", log);
-        Assert.Contains(", com.android.vending)", log);
-        Assert.Equal(1, Count(log, "[SDK] startActivity"));
-        Assert.Equal(new[] { "True", "False", "False", "True", "False", "True" }, Grab(log, "=need "));
-    }
+    static GameObject[] Stars(EvaluationApp app) { return (GameObject[])typeof(EvaluationApp).GetField("obj_allstar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(app); }
 
+    // The rating prompt on an object of its own (no view holds it) with five stars, as in a prefab.
     static EvaluationApp NewApp()
     {
         var go = new GameObject("rate");
         go.SetActive(false);
         var app = go.AddComponent<EvaluationApp>();
-        var stars = new GameObject[5];
-        for (int i = 0; i < 5; i++) stars[i] = new GameObject("star" + i);
-        typeof(EvaluationApp).GetField("obj_allstar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(app, stars);
+        typeof(EvaluationApp).GetField("obj_allstar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(app, Enumerable.Range(0, 5).Select(i => new GameObject("star" + i)).ToArray());
         go.SetActive(true);
         return app;
+    }
+
+    [Fact]
+    public void EvaluationAppOpensTheStoreForFourOrFiveStarsElseHint46()
+    {
+        var log = Clean(GameRun.Play(RateApp));
+        Assert.Equal("11111 11100", Values(log, "stars"));
+        var p = Parts(log, "submit");
+        Assert.Contains("Info text=\"Thank you for rating us!\"", p[0]);
+        Assert.DoesNotContain("startActivity", p[0]);
+        Assert.Matches(@"\[SDK\] startActivity\(android.intent.action.VIEW, market://details\?id=[\w.]+, com.android.vending\)", p[1]);
+        Assert.DoesNotContain("HintItem", p[1]);
+        Assert.Equal("True False False True False True", Values(log, "need"));
     }
 
     static void RateApp()
     {
         Host.Program.Start();
         var app = NewApp();
-        Print("need", EvaluationApp.NeedRate());
+        Mark("stars", string.Concat(Stars(app).Select(s => s.activeSelf ? "1" : "0")));
+        Mark("need", EvaluationApp.NeedRate());
         app.OnChoosesStar(3);
-        var s = "";
-        foreach (var st in (GameObject[])typeof(EvaluationApp).GetField("obj_allstar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(app)) s += st.activeSelf ? "1" : "0";
-        Print("stars", s);
+        Mark("stars", string.Concat(Stars(app).Select(s => s.activeSelf ? "1" : "0")));
+        Mark("submit", 3);
         app.OnClickedSubmit();
-        GameRun.Type("wait 0.2\ndump /UIRoot/TopCanvas");
-        Print("hint46", true);
-        Print("need", EvaluationApp.NeedRate());
+        Do("wait 0.2\ndump /UIRoot/TopCanvas/HintUI\nwait 3");
+        Mark("need", EvaluationApp.NeedRate());
         for (int i = 0; i < 10; i++) EvaluationApp.SaveLevelFinish();
-        Print("need", EvaluationApp.NeedRate());
+        Mark("need", EvaluationApp.NeedRate());
         EvaluationApp.SaveLevelFinish();
-        Print("need", EvaluationApp.NeedRate());
+        Mark("need", EvaluationApp.NeedRate());
         app.OnChoosesStar(5);
+        Mark("submit", 5);
         app.OnClickedSubmit();
-        Print("need", EvaluationApp.NeedRate());
+        Do("wait 0.2\ndump /UIRoot/TopCanvas");
+        Mark("need", EvaluationApp.NeedRate());
         for (int i = 0; i < 11; i++) EvaluationApp.SaveLevelFinish();
-        Print("need", EvaluationApp.NeedRate());
+        Mark("need", EvaluationApp.NeedRate());
         Host.Program.Stop();
     }
 
     [Fact]
-    public void AboutUs()
+    public void AboutUsQQCopiesWhenTheChatFailsEmailCopiesPhoneCallsBothButtonsClose()
     {
-        var log = Clean(GameRun.Play(AboutUsBody), "about");
+        var log = Clean(GameRun.Play(AboutUs));
+        var p = Parts(log, "about");
+        Assert.Contains("item_qq", p[0]);
+        Assert.Contains("[SDK] skipQQChat(100000001)\n[SDK] copyContent(100000001)", p[1]);
+        Assert.Contains("Info text=\"QQ 100000001 copied\"", p[1]);
+        Assert.EndsWith("[SDK] skipQQChat(100000001)", p[2]);
+        Assert.DoesNotContain("copyContent", p[2]);
+        Assert.Contains("[SDK] copyContent(support@studio.example)", p[3]);
+        Assert.Contains("Info text=\"E-mail support@studio.example copied\"", p[3]);
+        Assert.Contains("[SDK] callPhone(000-00000000)", p[4]);
+        Assert.Equal("False False", Values(log, "shown"));
+        Assert.DoesNotContain("item_qq", p[5]);
+        Assert.Contains("item_email", p[5]);
     }
 
-    static void AboutUsBody()
+    static void AboutUs()
     {
         Host.Program.Start();
         var ui = Singleton<UIManager>.Instance;
+        const string grid = "click " + About + "Root/FG/grid/";
         ui.ShowGameUI("AboutUsUI");
-        GameRun.Type("wait 0.5\ndump " + About + "\nclick " + About + "Root/FG/grid/item_qq/btn_qq\nwait 0.2\ndump /UIRoot/TopCanvas");
+        Do("about", "wait 0.5\ndump " + About);
+        Do("about", grid + "item_qq/btn_qq\nwait 0.2\ndump /UIRoot/TopCanvas/HintUI");
         SdkActivity.SkipQQChat = true;
-        GameRun.Type("click " + About + "Root/FG/grid/item_qq/btn_qq\nclick " + About + "Root/FG/grid/item_email/btn_email\nwait 0.2\ndump /UIRoot/TopCanvas\nclick " + About + "Root/FG/grid/item_phone/btn_phone");
-        GameRun.Type("click " + About + "Root/FG/btn_close\nwait 0.5");
-        Print("shown", ui.IsTheUIShowing("AboutUsUI"));
+        Do("about", grid + "item_qq/btn_qq");
+        Do("about", grid + "item_email/btn_email\nwait 0.2\ndump /UIRoot/TopCanvas/HintUI");
+        Do("about", grid + "item_phone/btn_phone");
+        Do("click " + About + "Root/FG/btn_close\nwait 0.5");
+        Mark("shown", ui.IsTheUIShowing("AboutUsUI"));
         ui.ShowGameUI("AboutUsUI");
-        GameRun.Type("wait 0.5\nclick " + About + "btn_BGClose\nwait 0.5");
-        Print("shown", ui.IsTheUIShowing("AboutUsUI"));
+        Do("wait 0.5\nclick " + About + "btn_BGClose\nwait 0.5");
+        Mark("shown", ui.IsTheUIShowing("AboutUsUI"));
+        ui.ShowGameUI("AboutUsUI");
         ui.DestoryGameUI("AboutUsUI");
         SdkActivity.States["qqgroup"] = false;
-        GameRun.Type("wait 0.5");
+        Do("wait 0.5");
         ui.ShowGameUI("AboutUsUI");
-        GameRun.Type("wait 0.5\ndump " + About);
+        Do("about", "wait 0.5\ndump " + About);
         Host.Program.Stop();
     }
 
     [Fact]
-    public void EscapeAsksTheSdkExitWhichQuitsAndTogglesTheScreenLog()
+    public void EscapeAsksTheSdkExitWhichQuitsTheGameAndTogglesTheScreenLog()
     {
-        var log = Clean(GameRun.Play(Exit), "exit");
+        var log = Clean(GameRun.Play(Exit), "screen log line").Replace("\r", "");
+        var p = Parts(log, "exit");
+        Assert.Contains("GUI screen log line", p[0]);
+        Assert.Contains("[SDK] exit()\n", p[1]);
+        Assert.DoesNotContain("GUI ", p[1]);
+        Assert.Equal("True", Values(log, "quit"));
+        Assert.EndsWith("[Host] the game quit\n", log);
     }
 
     static void Exit()
     {
         Host.Program.Start();
         MDebug.Error("screen log line");
-        GameRun.Type("dump /UIRoot/TopCanvas\nkey Escape\ndump /UIRoot/TopCanvas");
+        Do("exit", "dump /UIRoot/TopCanvas");
+        Do("exit", "key Escape\ndump /UIRoot/TopCanvas");
+        Mark("quit", EngineHost.QuitRequested);
         Host.Program.Stop();
     }
 
     [Fact]
-    public void ShareAndVibration()
+    public void ShareHandsAScreenshotWithTheTextAndTheTextAloneToNatShare()
     {
-        var log = Clean(GameRun.Play(Share), "share");
+        var log = Clean(GameRun.Play(Share));
+        Assert.Contains("[NatShare] Share image 1080x1920 text: image text", log);
+        Assert.Contains("[NatShare] Share text: just text", log);
     }
 
     static void Share()
     {
         Host.Program.Start();
         Singleton<ShareManager>.Instance.ShareImage("image text");
-        GameRun.Type("wait 0.1");
+        Do("wait 0.1");
         Singleton<ShareManager>.Instance.ShareText("just text");
+        Host.Program.Stop();
+    }
+
+    [Fact]
+    public void VibrationReadsTheSdkLevelFromBuildVersion()
+    {
+        Assert.Contains("[SDK] Build$VERSION.SDK_INT = 28", Clean(GameRun.Play(Vibrate)));
+    }
+
+    static void Vibrate()
+    {
+        Host.Program.Start();
         VibrationManager.Vibrate(HapticTypes.LightSelection);
         Host.Program.Stop();
     }
 
     [Fact]
-    public void AwardVideoRulesTakeOnlyStates3And5AndIgnoreUnknownCloses()
+    public void AnalyticsLevelStartFinishAndCustomEventsReachTheSdk()
     {
-        var log = Clean(GameRun.Play(AwardRules), "awardrules");
+        var log = Clean(GameRun.Play(Analytics));
+        foreach (var call in new[] { "startLevel(level_1)", "CustomEventMap(go_home, level, 1)", "CustomEvent(go_select_level)",
+            "CustomEventMap(custom_level, level, 1)", "finishLevel(level_1)", "startLevel(level_2)", "CustomEvent(go_rate_us)" })
+            Assert.Contains("[SDK] " + call, log);
+        Assert.Equal(2, Count(log, "[SDK] startLevel(level_1)"));
     }
 
-    static void Closed() { Print("closed", ""); }
+    static void Analytics()
+    {
+        Host.Program.Start();
+        Do(ToGame + "click " + Game + "GoHomeBtn\nclick " + Menu + "MiddleObj/SelectLevelBtn\nwait 0.5\nclick /UIRoot/MiddleCanvas/LevelsUI/FadeObj/MiddleObj/ScrollView/Viewport/Content/Item0/Btn\nwait 0.5");
+        PassLevel();
+        Do("click " + Game + "GoHomeBtn\nclick " + Menu + "BottomObj/RateUsBtn");
+        Host.Program.Stop();
+    }
+
+    [Fact]
+    public void HasAwardVideoAdTakesOnlyStates3And5AndAwardVideoCloseIgnoresUnknownNames()
+    {
+        var log = Clean(GameRun.Play(AwardRules));
+        Assert.Equal("0001010", Values(log, "states"));
+        var p = Parts(log, "close");
+        Assert.DoesNotContain("[SDK]", p[0]);
+        Assert.Equal("nope tips closed", Values(log, "close"));
+        Assert.Contains("[SDK] hasAwardVideoAD(tips)", p[1]);
+    }
+
+    static void Closed() { Mark("close", "closed"); }
 
     static void AwardRules()
     {
@@ -258,71 +426,77 @@ public class SdkTests
         var ad = GameADManager.instance;
         var s = "";
         for (int i = 0; i < 7; i++) { SdkActivity.AwardVideoState = i; s += ad.HasAwardVideoAD("tips") ? "1" : "0"; }
-        Print("states", s);
-        SdkActivity.AwardVideoState = 3;
+        Mark("states", s);
         GameADManager.eventAwardVideoClose += Closed;
-        Print("close", "nope");
+        Mark("close", "nope");
         ad.AwardVideoClose("nope");
         ad.AwardVideoClose("");
-        Print("close", "tips");
+        Mark("close", "tips");
         ad.AwardVideoClose("tips");
         Host.Program.Stop();
     }
 
     [Fact]
-    public void NoAdsAtBelowAndAboveTheNoAdAmount()
+    public void NoAdsOnlyOnceThePaidTotalReachesTheNoAdAmount()
     {
-        var log = Clean(GameRun.Play(NoAdsRule), "noads");
+        Assert.Equal("False False True True", Values(Clean(GameRun.Play(NoAdsRule)), "noads"));
     }
 
     static void NoAdsRule()
     {
         Host.Program.Start();
-        Print("unpaid", GameADManager.instance.NoAds());
+        Mark("noads", GameADManager.instance.NoAds());
         SdkActivity.AnswerPaid(6);
-        foreach (var amount in new[] { 7f, 6f, 5f }) { SdkActivity.NoAdAmount = amount; Print("noads", GameADManager.instance.NoAds()); }
+        foreach (var amount in new[] { 7f, 6f, 5f }) { SdkActivity.NoAdAmount = amount; Mark("noads", GameADManager.instance.NoAds()); }
         Host.Program.Stop();
     }
 
-    static void Bought(Product p) { Print("bought", p.productId); }
+    static void Bought(Product p) { }
 
     [Fact]
-    public void BuyProductIdRefusesWithoutCatalogUnknownIdOrPendingPurchase()
+    public void BuyProductIdRefusesBeforeTheCatalogAnUnknownIdAndWhilePendingAndAnEmptyIdGivesNothing()
     {
-        var log = Clean(GameRun.Play(BuyRules), "buyrules");
+        var log = Clean(GameRun.Play(BuyRules), "这里提示错误的商品信息");
+        Assert.Equal("False False True False False True", Values(log, "buy"));
+        Assert.Equal(2, Count(log, "[SDK] pay("));
+        Assert.Contains("[Error] 这里提示错误的商品信息", Parts(log, "buy")[3]);
+        Assert.DoesNotContain("pay3", log);
     }
 
     static void BuyRules()
     {
         var pm = PurchaserManager.instance;
-        Print("before catalog", pm.BuyProductID("1", Bought));
+        Mark("buy", pm.BuyProductID("1", Bought));
         Host.Program.Start();
-        Print("unknown", pm.BuyProductID("2", Bought));
-        Print("first", pm.BuyProductID("1", Bought));
-        Print("pending", pm.BuyProductID("1", Bought));
+        Mark("buy", pm.BuyProductID("2", Bought));
+        Mark("buy", pm.BuyProductID("1", Bought));
+        Mark("buy", pm.BuyProductID("1", Bought));
         pm.OnPurchaseSuccess("");
-        Print("still pending", pm.BuyProductID("1", Bought));
-        GameRun.Type("wait 0.1");
-        Print("after answer", pm.BuyProductID("1", Bought));
+        Mark("buy", pm.BuyProductID("1", Bought));
+        Do("wait 0.1");
+        Mark("buy", pm.BuyProductID("1", Bought));
         Host.Program.Stop();
     }
 
     [Fact]
     public void SaveCurRateKeepsARatingOfFourOrMore()
     {
-        var log = Clean(GameRun.Play(KeepRate), "keeprate");
+        Assert.Equal("2 0 4 1", Values(Clean(GameRun.Play(KeepRate)), "rate"));
     }
 
     static void KeepRate()
     {
         Host.Program.Start();
         var app = NewApp();
-        app.OnChoosesStar(2); app.OnClickedSubmit();
-        Print("rate", PlayerPrefs.GetInt("key_ratescore"));
+        EvaluationApp.SaveLevelFinish();
+        app.OnChoosesStar(2);
+        app.OnClickedSubmit();
+        Mark("rate", PlayerPrefs.GetInt("key_ratescore") + " " + PlayerPrefs.GetInt("key_levelfinish"));
         app.OnClickedClose();
         EvaluationApp.SaveLevelFinish();
-        app.OnChoosesStar(1); app.OnClickedSubmit();
-        Print("rate", PlayerPrefs.GetInt("key_ratescore") + " " + PlayerPrefs.GetInt("key_levelfinish"));
+        app.OnChoosesStar(1);
+        app.OnClickedSubmit();
+        Mark("rate", PlayerPrefs.GetInt("key_ratescore") + " " + PlayerPrefs.GetInt("key_levelfinish"));
         Host.Program.Stop();
     }
 }
