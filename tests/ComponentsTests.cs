@@ -29,12 +29,6 @@ public class ComponentsTests
     }
     static string Rt(Component c) { return ((RectTransform)c.transform).anchoredPosition.ToString(); }
 
-    static void AssertClean(string log)
-    {
-        Assert.DoesNotContain("[Error]", log);
-        Assert.DoesNotContain("[Exception]", log);
-    }
-
     // ---- the Tween family: play modes, TweenActive, PlayInverse ----
     static void PlayModes()
     {
@@ -114,7 +108,7 @@ public class ComponentsTests
         Assert.Contains("inverse end=(0.00, 0.00)", log);
         foreach (var line in new[] { "active at once=True", "delayed before=False", "delayed after=True", "onenable hides=False", "ondisable shows=True", "rightnow active=True" })
             Assert.Contains(line, log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- each tween kind in OnEnable mode: halfway, back to Original and still while disabled, End once ----
@@ -178,7 +172,7 @@ public class ComponentsTests
         Assert.Contains("TweenColor=RGBA(0.500, 0.000, 0.500, 1.000) | RGBA(1.000, 0.000, 0.000, 1.000) | RGBA(0.000, 0.000, 1.000, 1.000) | 1", log);
         Assert.Contains("TweenGroupAlpha=0.50 | 0.00 | 1.00 | 1", log);
         Assert.Contains("TweenPositionByObj=(0.00, 2.50, 0.00) | (-5.00, 0.00, 0.00) | (5.00, 5.00, 0.00) | 1", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- TweenNumber ----
@@ -203,7 +197,7 @@ public class ComponentsTests
     {
         var log = GameRun.Play(CountNumbers);
         foreach (var line in new[] { "in delay=10", "counted=20", "from=5", "to=50" }) Assert.Contains(line, log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- TweenBG, AutoDestory, EmptyForRaycast ----
@@ -235,7 +229,7 @@ public class ComponentsTests
         Assert.Contains("alive=True", log);
         Assert.Contains("destroyed=True", log);
         Assert.Contains("empty mesh=0", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- FlowLight ----
@@ -266,7 +260,7 @@ public class ComponentsTests
         var log = GameRun.Play(Flow);
         Assert.Contains("rates=0.125 0.5 0.125 0.125", log);
         Assert.Contains("sweeps=True", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- CircleShaderController ----
@@ -303,7 +297,7 @@ public class ComponentsTests
         Assert.Contains("open=True", log);
         Assert.Contains("shrunk=80", log);
         Assert.Contains("cleared=1", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- GeneratorTest ----
@@ -335,7 +329,7 @@ public class ComponentsTests
         Assert.Contains("colors=5", log);
         Assert.Contains("main=RGBA(1.000, 0.600, 0.200, 1.000) RGBA(0.000, 0.800, 0.800, 1.000)", log);
         Assert.Contains("solve=RGBA(0.500, 0.300, 0.100, 1.000) RGBA(0.000, 0.400, 0.400, 1.000)", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- the two Spine examples ----
@@ -385,7 +379,7 @@ public class ComponentsTests
         Assert.Contains("follows=(2.00, 1.00, -10.00)", log);
         Assert.Contains("smoothed=True", log);
         Assert.Contains("bounded=(5.00, 3.00, -10.00)", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- ResourceManager ----
@@ -450,7 +444,7 @@ public class ComponentsTests
         var log = GameRun.Play(Shots);
         Assert.Contains("[NatShare] Share image 1080x1920 text: look", log);
         Assert.Contains("rt=256x128 active restored True", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- ConfigBase, ByteArrayTool, Notifier, CommonUtils.CanPlaceBlock ----
@@ -555,7 +549,7 @@ public class ComponentsTests
         Assert.Contains("half=0.50 0.25 0.00", log);
         Assert.Contains("after=1.00 1 0.50", log);
         Assert.Contains("loop=0 True False", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- rules: LevelColors' solve colour, IsSameOrSubclassOf ----

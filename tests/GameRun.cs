@@ -49,6 +49,17 @@ public class GameRun : MarshalByRefObject
             if (!Host.Program.Execute(line)) break;
     }
 
+    // No exception, no refused host command, no error but the ones the game logs as written.
+    public static string AssertClean(string log, params string[] allowedErrors)
+    {
+        Assert.DoesNotContain("[Exception]", log);
+        Assert.DoesNotContain("[Host]", log.Replace("[Host] the game quit", ""));
+        var rest = log;
+        foreach (var e in allowedErrors) rest = rest.Replace("[Error] " + e, "");
+        Assert.DoesNotContain("[Error]", rest);
+        return log;
+    }
+
     string Run(Action body)
     {
         var output = new StringWriter();

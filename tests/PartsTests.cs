@@ -34,12 +34,6 @@ public class PartsTests
         return SoundManager.Instance.GetComponentsInChildren<AudioSource>().FirstOrDefault(s => s.gameObject.activeSelf && s.loop);
     }
 
-    static void AssertClean(string log)
-    {
-        Assert.DoesNotContain("[Error]", log);
-        Assert.DoesNotContain("[Exception]", log);
-    }
-
     // ---- Sound: the two buttons, PlayerPrefs, a restart ----
     static void MuteByButtons()
     {
@@ -71,12 +65,12 @@ public class PartsTests
         Assert.Contains("setting shows=off", log);
         Assert.Contains("setting click=on music True pref 1", log);
         Assert.Contains("setting click=off music False pref 0", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
 
         var restart = GameRun.Play("wait 5\ndump " + MenuBtns, dir);
         Assert.Contains("Settings sprite=Sound_off", restart);
         Assert.DoesNotContain("swith to clip", restart);
-        AssertClean(restart);
+        GameRun.AssertClean(restart);
     }
 
     // ---- Sound: the pool, one track per name, the last track resumed, MyAudioManager ----
@@ -119,7 +113,7 @@ public class PartsTests
         Assert.Contains("unmuted=1 True", log);
         // MyAudioManager: at the start, after unmuting, and once more when that clip has ended.
         Assert.True(log.Split(new[] { "swith to clip" }, StringSplitOptions.None).Length - 1 >= 2);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- Sound rules: one clip within minInterval, the pool growing by four ----
@@ -148,7 +142,7 @@ public class PartsTests
         Assert.Contains("after 0.1 s=2", log);
         Assert.Contains("pool=3 busy 3", log);
         Assert.Contains("grown=7 busy 4", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- SettingUI ----
@@ -208,7 +202,7 @@ public class PartsTests
         Assert.Contains("icon toast=2 True Got Sound_on x5", log);
         Assert.Contains("ended by next=True 3", log);
         Assert.Contains("reused=3 True Third icon False ''", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- HintMessageBoxUI through HintManager.ShowMessageBox ----
@@ -242,7 +236,7 @@ public class PartsTests
         Assert.Contains("Yes\nACTION sure\nYes closed=True", log);
         Assert.Contains("Cancel\nACTION cancel\nYesAndNo closed=True", log);
         Assert.Contains("Sure\nACTION sure\nNone closed=True", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- TestUI ----
@@ -276,7 +270,7 @@ public class PartsTests
         Assert.Contains("close callback at=102", log);
         Assert.Contains("closed=False", log);
         Assert.True(log.IndexOf("closing=True") < log.IndexOf("close callback at"));
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- UICommonAnim_Fade and UICommonAnimation (no screen of the game derives from them) ----
@@ -325,7 +319,7 @@ public class PartsTests
         }
         Assert.Contains("reshown: close callback at=0", log);
         Assert.Contains("reshown=1", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- Logging: ScreenDebug, Escape, LogWriter ----
@@ -447,7 +441,7 @@ public class PartsTests
         Assert.InRange(frames, 29, 33);   // fade-out of 0.5 s at 60 frames a second
         Assert.InRange(moved, 20, 33);
         Assert.Contains("at rest=0 True True", log);
-        AssertClean(log);
+        GameRun.AssertClean(log);
     }
 
     // ---- ShakeInstance: fade in, sustain, fade out ----

@@ -150,13 +150,6 @@ public class PlayTests
         foreach (var key in keys) Console.WriteLine("PREF " + key + "=" + PlayerPrefs.GetString(key) + "|" + PlayerPrefs.GetInt(key));
     }
 
-    static void Clean(string log)
-    {
-        Assert.DoesNotContain("[Error]", log);
-        Assert.DoesNotContain("[Exception]", log);
-        Assert.DoesNotContain("[Host]", log);
-    }
-
     [Fact]
     public void EnteringLevel1DrawsItsBoardTaggedBlocksTitleAndGuide()
     {
@@ -167,7 +160,7 @@ public class PlayTests
             Assert.Equal(level.AllGridInfo.Count(v => v == 16 + k), CountOf(log, "block " + k + " at"));
         Assert.Contains("Title text=\"Level 1\"", log);
         Assert.Matches(@"\n\s*guide\r?\n", log);
-        Clean(log);
+        GameRun.AssertClean(log);
     }
 
     // The first level where each of the four folds is open at the start.
@@ -207,7 +200,7 @@ public class PlayTests
         for (int dir = 1; dir <= 4; dir++) Assert.Matches("FOLD " + dir + " anim True shake True new [1-9]", log);
         Assert.Contains("BLOCKED anim True", log);
         Assert.Contains("BLOCKED same True moves 0", log);
-        Clean(log);
+        GameRun.AssertClean(log);
     }
 
     static void SolveLevel1()
@@ -237,7 +230,7 @@ public class PlayTests
         var level2 = Board.Load(2);
         Assert.Equal(level2.W * level2.H - level2.Holes, CountOf(next, @"\n\s*GridSprite\(Clone\)"));
         Assert.Equal(level2.AllGridInfo.Count(v => v >= 16), CountOf(next, @"block \d+ at"));
-        Clean(log);
+        GameRun.AssertClean(log);
     }
 
     // The first level (and its folds) where a player can get stuck.
@@ -261,7 +254,7 @@ public class PlayTests
         Assert.True(float.Parse(Regex.Match(log, @"REPLAY scale ([0-9.]+)").Groups[1].Value) > 1.001f);
         var text = Regex.Match(log, "STRING1 (.+)").Groups[1].Value.TrimEnd();
         Assert.Contains("Info text=\"" + text + "\"", log);
-        Clean(log);
+        GameRun.AssertClean(log);
     }
 
     // Fold and undo four times with ads on: three free undos counted down, then one through the video.
@@ -291,7 +284,7 @@ public class PlayTests
         Assert.Contains("UNDO 4 folded True back True count 3 video False", log);
         Assert.Equal(1, CountOf(log, @"openAwardVideoAD\(back\)"));
         Assert.Contains("CustomEventMap(undo_reward, level, 1)", log);
-        Clean(log);
+        GameRun.AssertClean(log);
     }
 
     static void FoldAndReplay()
@@ -317,7 +310,7 @@ public class PlayTests
         Assert.Equal(4, CountOf(log, "restart_reward"));
         Assert.True(log.IndexOf("[Log] first restart") < log.IndexOf("REPLAY 1"));
         Assert.True(log.IndexOf("[Log] too many restart") > log.IndexOf("REPLAY 3"));
-        Clean(log);
+        GameRun.AssertClean(log);
     }
 
     [Fact]
@@ -329,7 +322,7 @@ public class PlayTests
         Assert.Contains("CustomEventMap(hint_reward, level, 1)", log);
         for (int k = 0; k < 8; k++)
             Assert.Equal(level.AllGridInfo.Count(v => v == k), CountOf(log, @"GridSprite" + k + @"\(Clone\)"));
-        Clean(log);
+        GameRun.AssertClean(log);
     }
 
     static void Skip()
@@ -351,7 +344,7 @@ public class PlayTests
         Assert.Contains("PREF level1={\"passTime\":1.0,\"stars\":3}", log);
         Assert.Contains("PREF _currentEnterLv=|2", log);
         Assert.Contains("PREF _currentUnLockedLevel=|2", log);
-        Clean(log);
+        GameRun.AssertClean(log);
     }
 
     [Fact]
@@ -363,7 +356,7 @@ public class PlayTests
         Assert.DoesNotContain("GameUI", home);
         Assert.DoesNotContain("GridSprite", home);
         Assert.DoesNotContain("block ", home);
-        Clean(log);
+        GameRun.AssertClean(log);
     }
 
     static void PassLevel1()
@@ -384,8 +377,8 @@ public class PlayTests
         Assert.Contains("Title text=\"Level 2\"", dumps[0]);
         Assert.Contains("Title text=\"Level 1\"", dumps[1]);
         Assert.DoesNotMatch(@"\n\s*guide", log);
-        Clean(first);
-        Clean(log);
+        GameRun.AssertClean(first);
+        GameRun.AssertClean(log);
     }
 
     static void LastLevel()
@@ -416,7 +409,7 @@ public class PlayTests
         Assert.Contains("EnterGameBtn [Button]", home);
         Assert.DoesNotContain("block ", home);
         Assert.DoesNotContain("HintMessageBoxUI", home);
-        Clean(log);
+        GameRun.AssertClean(log);
     }
 
     // Level 20 unlocked, levels 16 to 18 passed with 3, 1 and 2 stars.
@@ -469,6 +462,6 @@ public class PlayTests
         Assert.DoesNotContain("LevelsUI", dumps[3]);
         Assert.Contains("startLevel(level_3)", log);
         Assert.Contains("Title text=\"Level 3\"", dumps[4]);
-        Clean(log);
+        GameRun.AssertClean(log);
     }
 }

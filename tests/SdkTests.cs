@@ -17,15 +17,6 @@ public class SdkTests
     const string ToLevels = "click " + Menu + "MiddleObj/SelectLevelBtn\nclick /UIRoot/MiddleCanvas/LevelsUI/FadeObj/GoHomeBtn\n";
     const string ToGame = "click " + Menu + "MiddleObj/EnterGameBtn\nwait 0.5\n";
 
-    // No exception, no refused host command, no error but the ones the game logs as written.
-    static string Clean(string log, params string[] errors)
-    {
-        Assert.DoesNotContain("[Exception]", log);
-        Assert.DoesNotContain("[Host]", log.Replace("[Host] the game quit", ""));
-        Assert.DoesNotContain("[Error]", errors.Aggregate(log, (l, e) => l.Replace("[Error] " + e, "")));
-        return log;
-    }
-
     static int Count(string log, string s) { return Regex.Matches(log, Regex.Escape(s)).Count; }
 
     // What follows each marker line "=name" in the log, up to the next marker.
@@ -80,14 +71,14 @@ public class SdkTests
     [Fact]
     public void BannerIsAskedAtStart()
     {
-        var log = Clean(GameRun.Play("wait 1")).Replace("\r", "");
+        var log = GameRun.AssertClean(GameRun.Play("wait 1")).Replace("\r", "");
         Assert.Contains("[SDK] includeAD()\n[SDK] openBannerADBottom()", log);
     }
 
     [Fact]
     public void InterstitialsEverySecondReturnHomeAfterFourPassesAndOnAnIdleMenu()
     {
-        var log = Clean(GameRun.Play(Interstitials));
+        var log = GameRun.AssertClean(GameRun.Play(Interstitials));
         Assert.Equal(new[] { 0, 1, 0, 1, 0, 1 }, Parts(log, "home").Select(p => Count(p, "[SDK] openInterstitialAD(home)")));
         Assert.Equal(new[] { 0, 0, 0, 1 }, Parts(log, "rating").Select(p => Count(p, "[SDK] showInterstitialVideoAd(end)")));
         Assert.Equal(1, Count(Parts(log, "idle")[0], "[SDK] openInterstitialAD(noaction)"));
@@ -112,7 +103,7 @@ public class SdkTests
     [Fact]
     public void RewardVideosFromGameUIGiveHintSkipReplayAndUndoRefill()
     {
-        var log = Clean(GameRun.Play(Rewards));
+        var log = GameRun.AssertClean(GameRun.Play(Rewards));
         var p = Parts(log, "video");
         Assert.Contains("[SDK] openAwardVideoAD(tips)", p[0]);
         Assert.Contains("[SDK] CustomEvent(AD_Finish_tips)", p[0]);
@@ -146,7 +137,7 @@ public class SdkTests
     [Fact]
     public void NoAdsPurchaseAnsweredUnpaidIsClearedAndAskedAgain()
     {
-        var log = Clean(GameRun.Play("wait 1\nclick " + Menu + "BottomObj/NoAdsBtn\nclick " + Menu + "BottomObj/NoAdsBtn\ndump " + Menu + "BottomObj"));
+        var log = GameRun.AssertClean(GameRun.Play("wait 1\nclick " + Menu + "BottomObj/NoAdsBtn\nclick " + Menu + "BottomObj/NoAdsBtn\ndump " + Menu + "BottomObj"));
         Assert.Equal(2, Count(log, "[SDK] pay(6, 1, 去广告, 永久去除被动广告)"));
         Assert.Equal(2, Count(log, "[Log] 购买失败回调cancelled: 1"));
         Assert.DoesNotContain("pay3", log);
@@ -157,7 +148,7 @@ public class SdkTests
     [Fact]
     public void PaidNoAdsPurchaseHidesTheBannerStopsInterstitialsAndTheNoAdsButton()
     {
-        var log = Clean(GameRun.Play(Paid), "这里处理本地消费记录  以及友盟支付信息上传统计");
+        var log = GameRun.AssertClean(GameRun.Play(Paid), "这里处理本地消费记录  以及友盟支付信息上传统计");
         var p = Parts(log, "paid");
         Assert.Contains("[SDK] pay(6, 1, 去广告, 永久去除被动广告)", p[0]);
         Assert.Contains("[SDK] pay3(6, 1, 1, 1)", p[0]);
@@ -165,7 +156,7 @@ public class SdkTests
         Assert.DoesNotContain("[SDK] pay(", p[1]);
         Assert.Contains("Call back to home Interstitial", p[1]);
         Assert.DoesNotContain("Interstitial", p[1].Replace("Call back to home Interstitial", "") + string.Concat(Parts(log, "rating")));
-        log = Clean(GameRun.Play(PaidAtStart));
+        log = GameRun.AssertClean(GameRun.Play(PaidAtStart));
         Assert.DoesNotContain("NoAdsBtn", log);
         Assert.Contains("IAPBtn", log);
     }
@@ -191,13 +182,13 @@ public class SdkTests
     [Fact]
     public void RatingOpensFromRateUsAndAfterLevels5And10UntilRatedAndAgreeGoesToMarket()
     {
-        var log = Clean(GameRun.Play(Rating));
+        var log = GameRun.AssertClean(GameRun.Play(Rating));
         Assert.Equal("True False True False", Values(log, "shown"));
         Assert.Equal("False False False False True False", Values(log, "rating"));
         Assert.Equal("False True", Values(log, "evaluated"));
         Assert.Equal(1, Count(log, "[SDK] gotoMarket()"));
         Assert.Contains("[SDK] gotoMarket()", Parts(log, "rating")[4]);
-        Assert.Equal("True", Values(Clean(GameRun.Play(RatingAt10)), "rating"));
+        Assert.Equal("True", Values(GameRun.AssertClean(GameRun.Play(RatingAt10)), "rating"));
     }
 
     // Starts at level n, unlocked through PlayerData as progress would.
@@ -256,7 +247,7 @@ public class SdkTests
     [Fact]
     public void EvaluationAppOpensTheStoreForFourOrFiveStarsElseHint46()
     {
-        var log = Clean(GameRun.Play(RateApp));
+        var log = GameRun.AssertClean(GameRun.Play(RateApp));
         Assert.Equal("11111 11100", Values(log, "stars"));
         var p = Parts(log, "submit");
         Assert.Contains("Info text=\"Thank you for rating us!\"", p[0]);
@@ -295,7 +286,7 @@ public class SdkTests
     [Fact]
     public void AboutUsQQCopiesWhenTheChatFailsEmailCopiesPhoneCallsBothButtonsClose()
     {
-        var log = Clean(GameRun.Play(AboutUs));
+        var log = GameRun.AssertClean(GameRun.Play(AboutUs));
         var p = Parts(log, "about");
         Assert.Contains("item_qq", p[0]);
         Assert.Contains("[SDK] skipQQChat(100000001)\n[SDK] copyContent(100000001)", p[1]);
@@ -339,7 +330,7 @@ public class SdkTests
     [Fact]
     public void EscapeAsksTheSdkExitWhichQuitsTheGameAndTogglesTheScreenLog()
     {
-        var log = Clean(GameRun.Play(Exit), "screen log line").Replace("\r", "");
+        var log = GameRun.AssertClean(GameRun.Play(Exit), "screen log line").Replace("\r", "");
         var p = Parts(log, "exit");
         Assert.Contains("GUI screen log line", p[0]);
         Assert.Contains("[SDK] exit()\n", p[1]);
@@ -361,7 +352,7 @@ public class SdkTests
     [Fact]
     public void ShareHandsAScreenshotWithTheTextAndTheTextAloneToNatShare()
     {
-        var log = Clean(GameRun.Play(Share));
+        var log = GameRun.AssertClean(GameRun.Play(Share));
         Assert.Contains("[NatShare] Share image 1080x1920 text: image text", log);
         Assert.Contains("[NatShare] Share text: just text", log);
     }
@@ -378,7 +369,7 @@ public class SdkTests
     [Fact]
     public void VibrationReadsTheSdkLevelFromBuildVersion()
     {
-        Assert.Contains("[SDK] Build$VERSION.SDK_INT = 28", Clean(GameRun.Play(Vibrate)));
+        Assert.Contains("[SDK] Build$VERSION.SDK_INT = 28", GameRun.AssertClean(GameRun.Play(Vibrate)));
     }
 
     static void Vibrate()
@@ -391,7 +382,7 @@ public class SdkTests
     [Fact]
     public void AnalyticsLevelStartFinishAndCustomEventsReachTheSdk()
     {
-        var log = Clean(GameRun.Play(Analytics));
+        var log = GameRun.AssertClean(GameRun.Play(Analytics));
         foreach (var call in new[] { "startLevel(level_1)", "CustomEventMap(go_home, level, 1)", "CustomEvent(go_select_level)",
             "CustomEventMap(custom_level, level, 1)", "finishLevel(level_1)", "startLevel(level_2)", "CustomEvent(go_rate_us)" })
             Assert.Contains("[SDK] " + call, log);
@@ -410,7 +401,7 @@ public class SdkTests
     [Fact]
     public void HasAwardVideoAdTakesOnlyStates3And5AndAwardVideoCloseIgnoresUnknownNames()
     {
-        var log = Clean(GameRun.Play(AwardRules));
+        var log = GameRun.AssertClean(GameRun.Play(AwardRules));
         Assert.Equal("0001010", Values(log, "states"));
         var p = Parts(log, "close");
         Assert.DoesNotContain("[SDK]", p[0]);
@@ -439,7 +430,7 @@ public class SdkTests
     [Fact]
     public void NoAdsOnlyOnceThePaidTotalReachesTheNoAdAmount()
     {
-        Assert.Equal("False False True True", Values(Clean(GameRun.Play(NoAdsRule)), "noads"));
+        Assert.Equal("False False True True", Values(GameRun.AssertClean(GameRun.Play(NoAdsRule)), "noads"));
     }
 
     static void NoAdsRule()
@@ -456,7 +447,7 @@ public class SdkTests
     [Fact]
     public void BuyProductIdRefusesBeforeTheCatalogAnUnknownIdAndWhilePendingAndAnEmptyIdGivesNothing()
     {
-        var log = Clean(GameRun.Play(BuyRules), "这里提示错误的商品信息");
+        var log = GameRun.AssertClean(GameRun.Play(BuyRules), "这里提示错误的商品信息");
         Assert.Equal("False False True False False True", Values(log, "buy"));
         Assert.Equal(2, Count(log, "[SDK] pay("));
         Assert.Contains("[Error] 这里提示错误的商品信息", Parts(log, "buy")[3]);
@@ -481,7 +472,7 @@ public class SdkTests
     [Fact]
     public void SaveCurRateKeepsARatingOfFourOrMore()
     {
-        Assert.Equal("2 0 4 1", Values(Clean(GameRun.Play(KeepRate)), "rate"));
+        Assert.Equal("2 0 4 1", Values(GameRun.AssertClean(GameRun.Play(KeepRate)), "rate"));
     }
 
     static void KeepRate()
