@@ -106,8 +106,8 @@ public class EvaluationApp : MonoBehaviour {
     {
         int lastrate = GetCurRate();
         // Asks when no rating is stored (PlayerPrefs returns 0 for a missing key) or when more
-        // than 10 levels have been finished since then.
-        if(lastrate == 0 || GetLevelFinish() > 10)
+        // than 10 levels have been finished since a rating below 4.
+        if(lastrate == 0 || (lastrate < 4 && GetLevelFinish() > 10))
         {
             return true;
         }

@@ -41,7 +41,9 @@ public class FlowLight : MonoBehaviour {
             image = maskableGraphic as Image;
             if (image)
             {
-                imageMat = image.material;
+                // An own copy, so images sharing one material don't overwrite each other's values.
+                imageMat = new Material(image.material);
+                image.material = imageMat;
 
                 // Sprite size as a fraction of its texture: a 128 px wide sprite in a 1024 px
                 // atlas gives 0.125.

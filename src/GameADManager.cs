@@ -136,7 +136,7 @@ public class GameADManager : MonoBehaviour
 
     public void ShowBannerAd(string eventtype = "main", bool isbottom = true)
     {
-        if (!IncludeAD)
+        if (!IncludeAD || NoAds())
         {
             return;
         }

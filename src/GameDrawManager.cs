@@ -110,6 +110,12 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                 if (actionList[i] == DrawActionType.SetBackGround)
                 {
                     Level level = MyGameManager.Instance.GetCurrentLevel();
+                    // A fold still turning ends here, so its callback runs on the board it was
+                    // made for before that board is cleared.
+                    if (CopyTweenerCache != null && CopyTweenerCache.IsPlaying())
+                    {
+                        CopyTweenerCache.Complete(true);
+                    }
                     CopyTweenerCache = null;
                     SetBackGround();
                 }

@@ -73,7 +73,7 @@ public class GameOverUI : GameOverUIBase
         // Level 237 is the last level; on that level with every level finished, a message box
         // offers a return to the menu instead of a new level.
         if (MonoSingleton<PlayerData>.Instance.IsAllLevelFinished() &&
-            (MonoSingleton<PlayerData>.Instance.CurrentEnterLv == 237))
+            (MonoSingleton<MyGameManager>.Instance.CurrentLevelIndex == 237))
         {
             MessageInfo info = new MessageInfo();
             info.Type = MessageBoxType.Yes;

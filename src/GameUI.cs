@@ -44,6 +44,7 @@ public class GameUI : GameUIBase
             return;
         }
         
+        ResetReplayButton();
         // With ads on but no video ready, the hint is given anyway. When a video plays, the hint
         // itself arrives later through the award callback.
         if (GameADManager.instance.IncludeAD && GameADManager.instance.IncentiveAd)
@@ -382,7 +383,7 @@ public class GameUI : GameUIBase
         switch (msgID)
         {
             case MsgID.UI_LevelIdAlreadySet:
-                Singleton<HintManager>.Instance.ShowHint(CommonFunction.GetConstString(1, EAppLanguage.English)); 
+                Singleton<HintManager>.Instance.ShowHint(CommonFunction.GetConstString(1, MonoSingleton<PlayerData>.Instance.CurrentLanguage)); 
                 PlayRePlayBtnAni();
                 break;
             // UI_TipSetBtnIconEnable and UI_UndoSetActiveState are not in NotificationRegister, so

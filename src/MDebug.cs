@@ -89,7 +89,7 @@ public class MDebug
 
     public static void Release()
     {
-        _logWriter.Release();
+        if (_logWriter != null) _logWriter.Release();
     }
 
     private static string GetStacksInfo()

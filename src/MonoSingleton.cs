@@ -22,7 +22,8 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
                     m_Instance = new GameObject(typeof (T).ToString(), typeof (T)).GetComponent<T>();
                     m_Instance.transform.parent = GameObject.Find("Main").transform;
                 }
-                if (m_Instance != null) m_Instance.Init();
+                // A created instance was set up by its own Awake; one found here has not awoken yet.
+                else if (m_Instance != null) m_Instance.Init();
             }
             return m_Instance;
         }

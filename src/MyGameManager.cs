@@ -111,6 +111,7 @@ public class MyGameManager : MonoSingleton<MyGameManager>
                 int colorIndex;
                 if (!int.TryParse(hitObj.tag, out colorIndex))
                 {
+                    _isInMoving = false;
                     return;
                 }
 

@@ -92,12 +92,14 @@ public class PlayerData : MonoSingleton<PlayerData>
     }
 
 
-    EAppLanguage _currenLanguage;
+    EAppLanguage? _currenLanguage;
 
     public EAppLanguage CurrentLanguage 
     {
         get
         {
+            // The system language is taken on the first read, unless a language was set before.
+            if (_currenLanguage == null)
             switch (Application.systemLanguage)
             {
                 case SystemLanguage.ChineseSimplified:
@@ -109,9 +111,7 @@ public class PlayerData : MonoSingleton<PlayerData>
                     _currenLanguage = EAppLanguage.English;
                     break;
             }
-                // The detected language is stored in _currenLanguage but the getter always returns
-                // DE.
-                return EAppLanguage.DE;
+                return _currenLanguage.Value;
             }
         set => _currenLanguage = value;
     }

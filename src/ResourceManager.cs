@@ -15,9 +15,9 @@ public sealed class ResourceManager : MonoSingleton<ResourceManager>
 
     public T Load<T>( string path)  where T : UnityEngine.Object
     {
-        // The path is the cache key regardless of T, so asking for the same path with another type
-        // yields null from the cast.
-        if (_loadeds.ContainsKey(path))
+        // The path is the cache key regardless of T; an asset of another type cached there is
+        // loaded again as T and replaces it.
+        if (_loadeds.ContainsKey(path) && _loadeds[path] is T)
         {
             return _loadeds[path] as T;
         }
@@ -26,7 +26,7 @@ public sealed class ResourceManager : MonoSingleton<ResourceManager>
         if (asset != null)
         {
             // Failed loads aren't cached, so a bad path is retried and logged on every call.
-            _loadeds.Add(path,asset);
+            _loadeds[path] = asset;
         }
         else
         {
@@ -154,17 +154,17 @@ public sealed class ResourceManager : MonoSingleton<ResourceManager>
 
     public void LoadAsync<T>(string path, Action<T> endcall) where T : UnityEngine.Object
     {
-        // With a null callback a cached path falls through and is loaded again, and StartLoad then
-        // calls the null callback.
-        if (_loadeds.ContainsKey(path) && endcall != null)
+        // A null callback only loads the path into the cache.
+        if (_loadeds.ContainsKey(path))
         {
-            endcall(_loadeds[path] as T);
+            if (endcall != null) endcall(_loadeds[path] as T);
             return;
         }
-        // A second request for a path already loading returns without queuing its callback, so
-        // that callback never runs.
+        // A second request for a path already loading waits for that load and then gets its
+        // asset from the cache.
         if (_loadings.Contains(path))
         {
+            StartCoroutine(WaitLoad<T>(path, endcall));
             return;
         }
         _loadings.Add(path);
@@ -180,23 +180,33 @@ public sealed class ResourceManager : MonoSingleton<ResourceManager>
         if (loader.asset == null)
         {
             // Callers get null on failure and must handle it.
-            endcall(null);
+            if (endcall != null) endcall(null);
             Debug.LogError(path + " asset == null pls check the path");
             yield break;
         }
         // The callback runs before the asset is cached; if it throws, the asset is not cached.
-        endcall(loader.asset as T);
-        // Add throws if the path was cached meanwhile by a synchronous Load.
-        _loadeds.Add(path, loader.asset);
+        if (endcall != null) endcall(loader.asset as T);
+        // A synchronous Load may have cached the path meanwhile; the entry is the same asset.
+        _loadeds[path] = loader.asset;
 
+    }
+
+    IEnumerator WaitLoad<T>(string path, Action<T> endcall) where T : UnityEngine.Object
+    {
+        while (_loadings.Contains(path))
+        {
+            yield return null;
+        }
+        LoadAsync<T>(path, endcall);
     }
 
     public void UnloadAsset( string path)
     {
         if (_loadeds.ContainsKey(path))
         {
-            // Resources.UnloadAsset works only on non-GameObject assets; passing a prefab throws.
-            Resources.UnloadAsset(_loadeds[path]);
+            // Resources.UnloadAsset works only on non-GameObject assets; a prefab is only dropped
+            // from the cache.
+            if (!(_loadeds[path] is GameObject)) Resources.UnloadAsset(_loadeds[path]);
             _loadeds.Remove(path);
         }
     }

@@ -124,6 +124,7 @@ public class SoundManager : MonoSingleton<SoundManager>
         // and ramps it to item.volume.
         AudioSource src = RequireFromPool(audioItem, true, fadeTime);
         src.clip = audioItem.clip;
+        src.pitch = audioItem.pitch;
         src.volume = _musicVolume;
         src.Play();
     }
@@ -334,9 +335,9 @@ public class SoundManager : MonoSingleton<SoundManager>
             }
             else
             {
-                // One-shots are freed one second after the clip length, so a 2.5s clip is freed
-                // after 3.5s. Pitch is not taken into account.
-                if ((Time.realtimeSinceStartup - state.stateTime) > (state.length + 1))
+                // One-shots are freed one second after the clip has played at its pitch, so a 2.5s
+                // clip is freed after 3.5s, or after 6s at pitch 0.5.
+                if ((Time.realtimeSinceStartup - state.stateTime) > (state.length / Mathf.Abs(state.item.pitch) + 1))
                 {
                     state.audio.clip = null;
                     state.audio.gameObject.SetActive(false);
@@ -358,6 +359,7 @@ public class SoundManager : MonoSingleton<SoundManager>
         // again.
         if (mListener == null || !GetActive(mListener))
         {
+            mListener = null;
             AudioListener[] listeners = FindObjectsOfType(typeof(AudioListener)) as AudioListener[];
             if (listeners != null)
             {
@@ -494,7 +496,7 @@ public class SoundManager : MonoSingleton<SoundManager>
 
         AudioItem newBG = new AudioItem();
         newBG.name = soundName;
-        newBG.volume = volume;
+        newBG.volume = volume * _soundVolume;
         newBG.pitch = pitch;
         newBG.clip = MonoSingleton<ResourceManager>.Instance.LoadAudioClip(soundName);
         PlayNarrator(newBG);

@@ -27,6 +27,7 @@ public class TweenNumber : MonoBehaviour
         {
             curNum = 0;
         }
+        if (_tweener != null) _tweener.Kill();
         _tweener = DOTween.To(() => curNum, v =>
         {
             curNum = v;
@@ -42,6 +43,7 @@ public class TweenNumber : MonoBehaviour
         _numText.text = fromNumber.ToString();
         var curNum = fromNumber;
         _toNumber = tonumber;
+        if (_tweener != null) _tweener.Kill();
         _tweener = DOTween.To(() => curNum, v =>
         {
             curNum = v;

@@ -324,7 +324,7 @@ public class UIManager : Singleton<UIManager>
         GameObject gameObj;
         if (_mViewDic.TryGetValue(UIName, out gameObj))
         {
-            CloseGameUI(UIName, () =>
+            Action destroy = () =>
             {
                 if (_openedView.ContainsKey(UIName))
                 {
@@ -333,7 +333,10 @@ public class UIManager : Singleton<UIManager>
                 }
                 _mViewDic.Remove(UIName);
                 GameObject.Destroy(gameObj);
-            });
+            };
+            // A view that isn't shown has nothing to close, and CloseGameUI would skip the callback.
+            if (_showingView.Contains(UIName)) CloseGameUI(UIName, destroy);
+            else destroy();
         }
         else
         {

@@ -60,9 +60,8 @@ public class ShakeInstance
         }
         if (!this.sust)
         {
-            // With fdOutDur of zero this divides by zero, so the factor becomes negative infinity
-            // and the shake ends.
-            this.curFTCache -= Time.deltaTime / this.fdOutDur;
+            // With no fade-out the factor drops straight to zero and the shake ends.
+            this.curFTCache = this.fdOutDur > 0f ? this.curFTCache - Time.deltaTime / this.fdOutDur : 0f;
         }
         if (this.sust)
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Config;
 using BRARIRA.Tweens;
 using DG.Tweening;
@@ -53,11 +54,13 @@ public class ComponentsTests
 
         var off = Tween<TweenPositionOffset>("offset");
         off.End = new Vector2(100, 50);
+        int inverted = 0;
+        off.OnCompleted = () => inverted++;
         off.gameObject.SetActive(true);
         off.PlayInverse();
         Out("inverse start", Rt(off));
         F(40);
-        Out("inverse end", Rt(off));
+        Out("inverse end", Rt(off) + " done " + inverted);
 
         var shown = new GameObject("shown");
         shown.SetActive(false);
@@ -105,7 +108,7 @@ public class ComponentsTests
         Assert.Contains("rightnow half=(1.00, 1.00, 1.00) done 0", log);
         Assert.Contains("rightnow end=(2.00, 2.00, 2.00) done 1", log);
         Assert.Contains("inverse start=(100.00, 50.00)", log);
-        Assert.Contains("inverse end=(0.00, 0.00)", log);
+        Assert.Contains("inverse end=(0.00, 0.00) done 1", log);
         foreach (var line in new[] { "active at once=True", "delayed before=False", "delayed after=True", "onenable hides=False", "ondisable shows=True", "rightnow active=True" })
             Assert.Contains(line, log);
         GameRun.AssertClean(log);
@@ -136,6 +139,11 @@ public class ComponentsTests
         var rot = Tween<TweenRotation>("rot");
         rot.End = new Vector3(0, 0, 90);
         OnEnableRun(rot, () => rot.transform.eulerAngles.ToString());
+        var turned = Tween<TweenRotation>("turned");
+        turned.transform.SetParent(Node("turnedParent").transform, false);
+        turned.transform.parent.rotation = Quaternion.Euler(0, 0, 30);
+        turned.ResetTween();
+        Out("turned reset", turned.transform.localEulerAngles);
         var scale = Tween<TweenScale>("scale");
         scale.End = new Vector3(2, 2, 2);
         OnEnableRun(scale, () => scale.transform.localScale.ToString());
@@ -166,6 +174,7 @@ public class ComponentsTests
         var log = GameRun.Play(EachKind);
         Assert.Contains("TweenPosition=(1.00, 0.00, 0.00) | (0.00, 0.00, 0.00) | (2.00, 0.00, 0.00) | 1", log);
         Assert.Contains("TweenRotation=(0.00, 0.00, 45.00) | (0.00, 0.00, 0.00) | (0.00, 0.00, 90.00) | 1", log);
+        Assert.Contains("turned reset=(0.00, 0.00, 0.00)", log);
         Assert.Contains("TweenScale=(1.00, 1.00, 1.00) | (0.00, 0.00, 0.00) | (2.00, 2.00, 2.00) | 1", log);
         Assert.Contains("TweenAnchorScale=(100.00, 50.00) | (0.00, 0.00) | (200.00, 100.00) | 1", log);
         Assert.Contains("TweenPositionOffset=(50.00, 25.00) | (0.00, 0.00) | (100.00, 50.00) | 1", log);
@@ -190,13 +199,18 @@ public class ComponentsTests
         Out("from", text.text);
         F(40);
         Out("to", text.text);
+        number.TweenTo(0, 100, 2f, 0f);
+        F(30);
+        number.TweenTo(7, 0.5f, 0f);
+        F(60);
+        Out("retargeted", text.text);
     }
 
     [Fact]
     public void TweenNumberCountsFromTheShownOrGivenNumber()
     {
         var log = GameRun.Play(CountNumbers);
-        foreach (var line in new[] { "in delay=10", "counted=20", "from=5", "to=50" }) Assert.Contains(line, log);
+        foreach (var line in new[] { "in delay=10", "counted=20", "from=5", "to=50", "retargeted=7" }) Assert.Contains(line, log);
         GameRun.AssertClean(log);
     }
 
@@ -252,6 +266,18 @@ public class ComponentsTests
             last = m.GetFloat("_MoveTime");
         }
         Out("sweeps", sweeps > 1);
+
+        var shared = new Material(Shader.Find("UI/Flowlight"));
+        var images = new[] { new Rect(0, 0, 512, 512), new Rect(512, 0, 256, 512) }.Select(r =>
+        {
+            var other = Node("shared", false).AddComponent<Image>();
+            other.sprite = Sprite.Create(new Texture2D(1024, 512), r, new Vector2(0.5f, 0.5f));
+            other.material = shared;
+            other.gameObject.AddComponent<FlowLight>();
+            other.gameObject.SetActive(true);
+            return other;
+        }).ToArray();
+        Out("own rates", string.Join(" ", images.Select(i => i.material.GetFloat("_WidthRate"))) + " shared " + shared.GetFloat("_WidthRate"));
     }
 
     [Fact]
@@ -260,6 +286,7 @@ public class ComponentsTests
         var log = GameRun.Play(Flow);
         Assert.Contains("rates=0.125 0.5 0.125 0.125", log);
         Assert.Contains("sweeps=True", log);
+        Assert.Contains("own rates=0.5 0.25 shared 0", log);
         GameRun.AssertClean(log);
     }
 
@@ -402,6 +429,12 @@ public class ComponentsTests
         Out("async cached", second != null && ReferenceEquals(first, second));
         rm.LoadAsync<Sprite>("Image/none", s => Out("async missing", s == null));
         F(2);
+        int answered = 0;
+        rm.LoadAsync<AudioClip>("Sound/starget", s => answered++);
+        rm.LoadAsync<AudioClip>("Sound/starget", s => answered++);
+        rm.Load<AudioClip>("Sound/starget");
+        F(4);
+        Out("both answered", answered);
         var before = rm.LoadTexture("leveltile-4");
         rm.UnloadAsset("Image/leveltile-4");
         Out("reloaded", !ReferenceEquals(before, rm.LoadTexture("leveltile-4")));
@@ -420,6 +453,7 @@ public class ComponentsTests
         Assert.Contains("async loaded=leveltile-3", log);
         Assert.Contains("async cached=True", log);
         Assert.Contains("async missing=True", log);
+        Assert.Contains("both answered=2", log);
         Assert.Contains("reloaded=True", log);
         Assert.DoesNotContain("[Exception]", log);
     }

@@ -116,7 +116,7 @@ public class PartsTests
         GameRun.AssertClean(log);
     }
 
-    // ---- Sound rules: one clip within minInterval, the pool growing by four ----
+    // ---- Sound rules: one clip within minInterval, the pool growing by four, a reused source's pitch, the effects mute ----
     static void ThrottleAndGrowth()
     {
         Host.Program.Start();
@@ -130,11 +130,21 @@ public class PartsTests
         Out("pool", sm.transform.childCount + " busy " + Busy());
         sm.PlayerSound("broken");
         Out("grown", sm.transform.childCount + " busy " + Busy());
+        W(2);
+        sm.PlayerSound("over", 1, 0.5f);
+        W(2);
+        sm.PlayerBG("music");
+        W(0.1f); Out("music pitch", Loop().pitch);
+        sm.StopMusic("music");
+        W(0.2f);
+        sm.SetSoundMute(true);
+        sm.PlayerSound("copy");
+        Out("effects muted", sm.IsMute() + " " + string.Join(" ", sm.GetComponentsInChildren<AudioSource>().Where(s => s.gameObject.activeSelf).Select(s => s.volume)));
         Host.Program.Stop();
     }
 
     [Fact]
-    public void SoundManager_DropsOneClipRepeatedWithinMinIntervalAndGrowsTheEmptyPoolByFour()
+    public void SoundManager_DropsARepeatWithinMinIntervalGrowsThePoolAndKeepsPitchAndEffectsVolumeApart()
     {
         var log = GameRun.Play(ThrottleAndGrowth);
         Assert.Contains("same frame=1", log);
@@ -142,6 +152,8 @@ public class PartsTests
         Assert.Contains("after 0.1 s=2", log);
         Assert.Contains("pool=3 busy 3", log);
         Assert.Contains("grown=7 busy 4", log);
+        Assert.Contains("music pitch=1", log);
+        Assert.Contains("effects muted=False 0", log);
         GameRun.AssertClean(log);
     }
 
@@ -467,6 +479,10 @@ public class PartsTests
         Curve("in 0.5 out 0.25", new ShakeInstance(1, 1, 0.5f, 0.25f), 200);
         Curve("in 0 out 0.25", new ShakeInstance(1, 1, 0, 0.25f), 200);
         Curve("in 0.5 out 0", new ShakeInstance(1, 1, 0.5f, 0), 200);
+        var flat = new ShakeInstance(1, 1, 0, 0);
+        Frames(1);
+        var offset = flat.Update();
+        Out("in 0 out 0", (offset.x == 0 && offset.y == 0 && offset.z == 0) + " " + flat.CurrentState);
     }
 
     [Fact]
@@ -476,5 +492,6 @@ public class PartsTests
         Assert.Matches(@"in 0\.5 out 0\.25=peak 3[01] max True end 4[5-7]", log);
         Assert.Matches(@"in 0 out 0\.25=peak 1 max False end 1[56]", log);
         Assert.Matches(@"in 0\.5 out 0=peak 3[01] max True end -1", log);
+        Assert.Contains("in 0 out 0=True deactive", log);
     }
 }

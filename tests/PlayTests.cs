@@ -184,22 +184,30 @@ public class PlayTests
             Console.WriteLine("FOLD " + dir + " anim " + anim + " shake " + shake + " new " + (CountOf(Do("dump"), "block " + k + " at") - before));
             Do("click " + Game + "BottomObj/UndoBtn\nwait 0.7");
         }
-        var blocked = board.Blocks.SelectMany(b => Enumerable.Range(1, 4).Select(d => new[] { b, d })).First(m => board.Fold(m[0], m[1]) == null);
+        var blocked = board.Blocks.SelectMany(b => Enumerable.Range(1, 4).Select(d => new[] { b, d }))
+            .First(m => board.Fold(m[0], m[1]) == null && Enumerable.Range(1, 4).Any(d => board.Fold(m[0], d) != null));
         var start = Blocks(Do("dump"));
         Swipe(blocked[0], blocked[1], "0");
         Console.WriteLine("BLOCKED anim " + (GameObject.Find("newMovie") != null));
         Do("wait 0.7");
         Console.WriteLine("BLOCKED same " + (Blocks(Do("dump")) == start) + " moves " + MonoSingleton<MyGameManager>.Instance.GetCurrentLevel().CurrentActionIndex);
+        // A press on a collider that is no block's, then the swipe that would fold the block pressed before.
+        var at = Regex.Match(start, "block " + blocked[0] + @" at \((-?\d+),(-?\d+)\)");
+        foreach (var c in UnityEngine.Object.FindObjectsOfType<BoxCollider>()) c.gameObject.tag = "Untagged";
+        int open = Enumerable.Range(1, 4).First(d => board.Fold(blocked[0], d) != null), x = int.Parse(at.Groups[1].Value), y = int.Parse(at.Groups[2].Value);
+        Do(string.Format("down {0} {1}\nmove {2} {3}\nup\nwait 0.7", x, y, x + (open == 3 ? -150 : open == 4 ? 150 : 0), y + (open == 1 ? 150 : open == 2 ? -150 : 0)));
+        Console.WriteLine("UNTAGGED moves " + MonoSingleton<MyGameManager>.Instance.GetCurrentLevel().CurrentActionIndex);
         Host.Program.Stop();
     }
 
     [Fact]
-    public void SwipesFoldABlockEachWayAndABlockedFoldChangesNothing()
+    public void SwipesFoldABlockEachWayAndABlockedFoldOrAPressOffTheBlocksChangesNothing()
     {
         var log = GameRun.Play(FoldEachWay, null, FourWayLevel().ToString());
         for (int dir = 1; dir <= 4; dir++) Assert.Matches("FOLD " + dir + " anim True shake True new [1-9]", log);
         Assert.Contains("BLOCKED anim True", log);
         Assert.Contains("BLOCKED same True moves 0", log);
+        Assert.Contains("UNTAGGED moves 0", log);
         GameRun.AssertClean(log);
     }
 
@@ -409,6 +417,49 @@ public class PlayTests
         Assert.Contains("EnterGameBtn [Button]", home);
         Assert.DoesNotContain("block ", home);
         Assert.DoesNotContain("HintMessageBoxUI", home);
+        GameRun.AssertClean(log);
+    }
+
+    // Every level finished, level 236 played again: its OK goes on to level 237.
+    static void Level236Again()
+    {
+        Host.Program.Start();
+        var p = MonoSingleton<PlayerData>.Instance;
+        p.PassLevel(237, 100);
+        p.CurrentUnlockLevel = 237;
+        p.ManualLevel(236);
+        Do(Enter);
+        Play(Board.Load(236).Solve());
+        Do("wait 4\nclick /UIRoot/TopCanvas/GameOverUI/boxbg/OK\nwait 1\ndump /UIRoot");
+        Host.Program.Stop();
+    }
+
+    [Fact]
+    public void Level236PlayedAgainAfterTheLastGoesOnTo237()
+    {
+        var log = GameRun.Play(Level236Again);
+        var after = log.Substring(log.LastIndexOf("> dump"));
+        Assert.Contains("Title text=\"Level 237\"", after);
+        Assert.DoesNotContain("HintMessageBoxUI", after);
+        GameRun.AssertClean(log);
+    }
+
+    // On a Chinese system the game reads its strings in Chinese.
+    static void InChinese()
+    {
+        Application.systemLanguage = SystemLanguage.ChineseSimplified;
+        Host.Program.Start();
+        Console.WriteLine("CN " + string.Format(CommonFunction.GetConstString(6, EAppLanguage.Chinese), 1));
+        Do(Enter + "dump " + Game + "Title");
+        Host.Program.Stop();
+    }
+
+    [Fact]
+    public void OnAChineseSystemTheLevelTitleIsChinese()
+    {
+        var log = GameRun.Play(InChinese);
+        Assert.Contains("Title text=\"" + Regex.Match(log, "CN (.+)").Groups[1].Value.TrimEnd() + "\"", log);
+        Assert.DoesNotContain("Title text=\"Level 1\"", log);
         GameRun.AssertClean(log);
     }
 

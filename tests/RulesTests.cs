@@ -218,19 +218,37 @@ public class RulesTests
         ui.CloseGameUI("TestUI", () => Console.WriteLine("CALLBACK third"));
         ui.ShowGameUI("NoSuchUI");
         state("unknown");
+        ui.DestoryGameUI("TestUI");
+        wait(0.1f);
+        Console.WriteLine("DESTROYED " + (ui.BottomCanvas.Find("TestUI") == null));
     }
 
     [Fact]
     public void UIManagerKeepsTrackOfShownViews()
     {
         var log = GameRun.Play(UIManagerOnABareCanvas);
-        var lines = log.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("STATE") || l.StartsWith("CALLBACK") || l.StartsWith("TITLE")
+        var lines = log.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("STATE") || l.StartsWith("CALLBACK") || l.StartsWith("TITLE") || l.StartsWith("DESTROYED")
             || l.Contains("TestUI OnShow")).ToArray();
         Assert.True(new[] {
             "[Log] TestUI OnShow a b", "STATE shown True 1 True", "TITLE heard",
             "STATE closing False 0 True", "[Log] TestUI OnShow e f", "STATE reshown True 1 True",
-            "CALLBACK second", "STATE closed False 0 False", "TITLE heard", "STATE unknown False 0 False" }.SequenceEqual(lines), log);
+            "CALLBACK second", "STATE closed False 0 False", "TITLE heard", "STATE unknown False 0 False", "DESTROYED True" }.SequenceEqual(lines), log);
         Assert.Contains("NoSuchUI ] is not exist", log);
         Assert.DoesNotContain("[Exception]", log);
+    }
+
+    // A singleton the getter has to make: its Awake sets it up, and the getter must not again.
+    class Counted : MonoSingleton<Counted> { public int inits; public override void Init() { inits++; } }
+
+    static void MadeOnFirstUse()
+    {
+        new GameObject("Main");
+        Console.WriteLine("INITS " + Counted.Instance.inits + " " + Counted.Instance.transform.parent.name);
+    }
+
+    [Fact]
+    public void MonoSingletonMadeOnFirstUseIsSetUpOnce()
+    {
+        Assert.Contains("INITS 1 Main", GameRun.Play(MadeOnFirstUse));
     }
 }

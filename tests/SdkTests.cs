@@ -72,7 +72,7 @@ public class SdkTests
     public void BannerIsAskedAtStart()
     {
         var log = GameRun.AssertClean(GameRun.Play("wait 1")).Replace("\r", "");
-        Assert.Contains("[SDK] includeAD()\n[SDK] openBannerADBottom()", log);
+        Assert.Contains("[SDK] includeAD()\n[SDK] getPayAmount()\n[SDK] getNoAdAmount()\n[SDK] openBannerADBottom()", log);
     }
 
     [Fact]
@@ -158,6 +158,7 @@ public class SdkTests
         Assert.DoesNotContain("Interstitial", p[1].Replace("Call back to home Interstitial", "") + string.Concat(Parts(log, "rating")));
         log = GameRun.AssertClean(GameRun.Play(PaidAtStart));
         Assert.DoesNotContain("NoAdsBtn", log);
+        Assert.DoesNotContain("openBannerAD", log);
         Assert.Contains("IAPBtn", log);
     }
 
@@ -175,7 +176,7 @@ public class SdkTests
     {
         SdkActivity.AnswerPaid(6);
         Host.Program.Start();
-        Do("dump " + Menu + "BottomObj");
+        Do("wait 1\ndump " + Menu + "BottomObj");
         Host.Program.Stop();
     }
 
@@ -245,7 +246,7 @@ public class SdkTests
     }
 
     [Fact]
-    public void EvaluationAppOpensTheStoreForFourOrFiveStarsElseHint46()
+    public void EvaluationAppOpensTheStoreForFourOrFiveStarsElseHint46AndAsksAgainOnlyAfterALowRating()
     {
         var log = GameRun.AssertClean(GameRun.Play(RateApp));
         Assert.Equal("11111 11100", Values(log, "stars"));
@@ -254,7 +255,7 @@ public class SdkTests
         Assert.DoesNotContain("startActivity", p[0]);
         Assert.Matches(@"\[SDK\] startActivity\(android.intent.action.VIEW, market://details\?id=[\w.]+, com.android.vending\)", p[1]);
         Assert.DoesNotContain("HintItem", p[1]);
-        Assert.Equal("True False False True False True", Values(log, "need"));
+        Assert.Equal("True False False True False False", Values(log, "need"));
     }
 
     static void RateApp()

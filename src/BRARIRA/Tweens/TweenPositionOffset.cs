@@ -36,8 +36,10 @@ namespace BRARIRA.Tweens
         /// </summary>
         public override void PlayInverse()
         {
+            Stop();
             _rect.anchoredPosition = End;
             _tweener = _rect.DOAnchorPos(Original, Duration);
+            ControlPlay();
         }
     }
 }

@@ -15,7 +15,7 @@ namespace BRARIRA.Tweens
         public override void ResetTween()
         {
             base.ResetTween();
-            transform.eulerAngles = Original;
+            transform.localEulerAngles = Original;
         }
 
         public override Tweener Play()
