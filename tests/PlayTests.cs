@@ -112,9 +112,12 @@ public class PlayTests
     static int CountOf(string text, string pattern) { return Regex.Matches(text, pattern).Count; }
 
     // Touches a block of colour k where the dump shows it and swipes in dir, then lets the fold settle.
-    static void Swipe(int k, int dir, string wait = "0.7")
+    static void Swipe(int k, int dir, string wait = "0.7") { SwipeAt(Do("dump"), k, dir, wait); }
+
+    // The same swipe from where block k stood in the given dump.
+    static void SwipeAt(string dump, int k, int dir, string wait = "0.7")
     {
-        var m = Regex.Match(Do("dump"), "block " + k + @" at \((-?\d+),(-?\d+)\)");
+        var m = Regex.Match(dump, "block " + k + @" at \((-?\d+),(-?\d+)\)");
         int x = int.Parse(m.Groups[1].Value), y = int.Parse(m.Groups[2].Value);
         int dx = dir == 3 ? -150 : dir == 4 ? 150 : 0, dy = dir == 1 ? 150 : dir == 2 ? -150 : 0;
         Do(string.Format("down {0} {1}\nmove {2} {3}\nup\nwait {4}", x, y, x + dx, y + dy, wait));
@@ -192,10 +195,8 @@ public class PlayTests
         Do("wait 0.7");
         Console.WriteLine("BLOCKED same " + (Blocks(Do("dump")) == start) + " moves " + MonoSingleton<MyGameManager>.Instance.GetCurrentLevel().CurrentActionIndex);
         // A press on a collider that is no block's, then the swipe that would fold the block pressed before.
-        var at = Regex.Match(start, "block " + blocked[0] + @" at \((-?\d+),(-?\d+)\)");
         foreach (var c in UnityEngine.Object.FindObjectsOfType<BoxCollider>()) c.gameObject.tag = "Untagged";
-        int open = Enumerable.Range(1, 4).First(d => board.Fold(blocked[0], d) != null), x = int.Parse(at.Groups[1].Value), y = int.Parse(at.Groups[2].Value);
-        Do(string.Format("down {0} {1}\nmove {2} {3}\nup\nwait 0.7", x, y, x + (open == 3 ? -150 : open == 4 ? 150 : 0), y + (open == 1 ? 150 : open == 2 ? -150 : 0)));
+        SwipeAt(start, blocked[0], Enumerable.Range(1, 4).First(d => board.Fold(blocked[0], d) != null));
         Console.WriteLine("UNTAGGED moves " + MonoSingleton<MyGameManager>.Instance.GetCurrentLevel().CurrentActionIndex);
         Host.Program.Stop();
     }
