@@ -70,10 +70,10 @@ public class GameOverUI : GameOverUIBase
 
     private void GotoNextLevel()
     {
-        // Level 237 is the last level; on that level with every level finished, a message box
+        // MAX_LEVEL_NUM is the last level; on that level with every level finished, a message box
         // offers a return to the menu instead of a new level.
         if (MonoSingleton<PlayerData>.Instance.IsAllLevelFinished() &&
-            (MonoSingleton<MyGameManager>.Instance.CurrentLevelIndex == 237))
+            (MonoSingleton<MyGameManager>.Instance.CurrentLevelIndex == PlayerData.MAX_LEVEL_NUM))
         {
             MessageInfo info = new MessageInfo();
             info.Type = MessageBoxType.Yes;

@@ -63,13 +63,13 @@ public class HintUI : HintUIBase
 	public override List<uint> NotificationRegister()
 	{
 		List<uint> list = new List<uint>();
-		list.Add(1048581u);
+		list.Add((uint)MsgIDDefineEnum.HINT_ITEM_SHOW);
 		return list;
 	}
 
 	public override void NotificationHandle(uint msgID, params object[] content)
 	{
-		if (msgID == 1048581u && content.Length == 1)
+		if (msgID == (uint)MsgIDDefineEnum.HINT_ITEM_SHOW && content.Length == 1)
 		{
 			string info = content[0] as string;
 			this.ShowHint(info);
@@ -81,7 +81,7 @@ public class HintUI : HintUIBase
 		HintData hintData = new HintData(info);
 		// Only one hint is live at a time. The newest one sends the current last item into its end
 		// animation, and that item is pooled when the animation finishes.
-		if (this._hintItems.Count >= 1)
+		if (this._hintItems.Count >= MAX_HINT_COUNT)
 		{
 			HintItem hintItem = this._hintItems[this._hintItems.Count - 1];
 			this._hintItems.Remove(hintItem);

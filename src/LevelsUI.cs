@@ -39,9 +39,7 @@ public class LevelsUI : LevelsUIBase
         UIDynamic_Content.UpdateItemInfo();
 
         int currentLevel = MonoSingleton<PlayerData>.Instance.CurrentUnlockLevel;
-        // The total of 237 levels is also used as the item count in InitLevelItem and as the last
-        // level in GameOverUI; the three must stay equal.
-        int totalLevel = 237;
+        int totalLevel = PlayerData.MAX_LEVEL_NUM;
         
         Utxt_Level.text = string.Format("{0:D3}/{1:D3}", currentLevel, totalLevel);
 
@@ -57,7 +55,7 @@ public class LevelsUI : LevelsUIBase
     {
         UIDynamic_Content.UpdateItem = UpdateLevelItem;
         UIDynamic_Content.CollectItem = CollectItem;
-        UIDynamic_Content.Init(237);
+        UIDynamic_Content.Init(PlayerData.MAX_LEVEL_NUM);
     }
     
     private void UpdateLevelItem(GameObject item, int index)

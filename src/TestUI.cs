@@ -9,21 +9,21 @@ public class TestUI : TestUIBase
 	public const string NAME = "TestUI";
 
 	/// <summary>
-	/// Both buttons broadcast this id, so every screen registered for 1 receives it, including this
+	/// Both buttons broadcast this id, so every screen registered for it receives it, including this
 	/// one, which writes content[0] into the title.
 	/// </summary>
-	public const uint Msg_ChangTitle = 1u;
+	public const uint Msg_ChangTitle = MessageID.UI_TEST_CHANGE_NAME;
 
 	public override List<uint> NotificationRegister()
 	{
 		List<uint> list = new List<uint>();
-		list.Add(1u);
+		list.Add(Msg_ChangTitle);
 		return list;
 	}
 
 	public override void NotificationHandle(uint msgID, params object[] content)
 	{
-		if (msgID == 1u)
+		if (msgID == Msg_ChangTitle)
 		{
 			// content[0] must be non-null, or ToString throws.
 			base.Txt_Title.text = content[0].ToString();
@@ -39,7 +39,7 @@ public class TestUI : TestUIBase
 	private void BtnEvnt_Click1()
 	{
 		Debug.Log("BtnEvnt_Click1");
-		Singleton<MessageCenter>.Instance.SendNotification(1u, new object[]
+		Singleton<MessageCenter>.Instance.SendNotification(Msg_ChangTitle, new object[]
 		{
 			"click1"
 		});
@@ -48,7 +48,7 @@ public class TestUI : TestUIBase
 	private void BtnEvnt_Click2()
 	{
 		Debug.Log("BtnEvnt_Click2");
-		Singleton<MessageCenter>.Instance.SendNotification(1u, new object[]
+		Singleton<MessageCenter>.Instance.SendNotification(Msg_ChangTitle, new object[]
 		{
 			"click2"
 		});
