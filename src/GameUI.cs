@@ -331,7 +331,7 @@ public class GameUI : GameUIBase
             // refresh goes out as a notification so the label shows the refilled value.
             MonoSingleton<GamePlayData>.Instance.ResetBackstepTimes();
             MonoSingleton<MyGameManager>.Instance.UndoOneStep();
-            Singleton<MessageCenter>.Instance.SendNotification(MsgID.UI_UpdateUndoWhenUseAD);
+            Singleton<MessageCenter>.Instance.SendNotification(MessageID.UI_RESET_BACKSTEP_COUNT);
         }
         
         if (msg == AwardAdType.reset.ToString())
@@ -371,10 +371,10 @@ public class GameUI : GameUIBase
     public override List<uint> NotificationRegister()
     {
         List<uint> list = new List<uint>();
-        list.Add(MsgID.UI_LevelIdAlreadySet);
-        list.Add(MsgID.UI_UpdateUILevelNum);
-        list.Add(MsgID.UI_UpdateUndoWhenUseAD);
-        list.Add(MsgID.UI_CloseGuide);
+        list.Add(MessageID.UI_GAME_GAMEFAILED);
+        list.Add(MessageID.UI_GAME_SKIP_LEVEL_END);
+        list.Add(MessageID.UI_RESET_BACKSTEP_COUNT);
+        list.Add(MessageID.UI_GAME_FIRST_MOVE);
         return list;
     }
 
@@ -382,16 +382,16 @@ public class GameUI : GameUIBase
     {
         switch (msgID)
         {
-            case MsgID.UI_LevelIdAlreadySet:
+            case MessageID.UI_GAME_GAMEFAILED:
                 Singleton<HintManager>.Instance.ShowHint(CommonFunction.GetConstString(1, MonoSingleton<PlayerData>.Instance.CurrentLanguage)); 
                 PlayRePlayBtnAni();
                 break;
-            // UI_TipSetBtnIconEnable and UI_UndoSetActiveState are not in NotificationRegister, so
+            // UI_GAME_GAMEHINT and UI_GAME_UNDODISPLAY are not in NotificationRegister, so
             // these cases fire only if those IDs get delivered some other way.
-            case MsgID.UI_TipSetBtnIconEnable:
+            case MessageID.UI_GAME_GAMEHINT:
                 PlayHintBtnAni();
                 break;
-            case MsgID.UI_UndoSetActiveState:
+            case MessageID.UI_GAME_UNDODISPLAY:
                 bool bActive = false;
                 // With no payload, the undo button is hidden by default.
                 if ((content != null) &&
@@ -401,17 +401,17 @@ public class GameUI : GameUIBase
                 }
                 SetUndoBtnEnable(bActive);
                 break;
-            case MsgID.UI_LevelSuccessAnimStage1:
+            case MessageID.UI_GAME_SUCCESS_ANIM_STAGE1:
                 break;
-            case MsgID.UI_LevelSuccessAnimStage2:
+            case MessageID.UI_GAME_SUCCESS_ANIM_STAGE2:
                 break;
-            case MsgID.UI_UpdateUILevelNum:
+            case MessageID.UI_GAME_SKIP_LEVEL_END:
                 SetUIInfo();
                 break;
-            case MsgID.UI_UpdateUndoWhenUseAD:
+            case MessageID.UI_RESET_BACKSTEP_COUNT:
                 UpdateUndoWhenUseAD();
                 break;
-            case MsgID.UI_CloseGuide:
+            case MessageID.UI_GAME_FIRST_MOVE:
                 guideGameObject.SetActive(false);
                 break;
         }

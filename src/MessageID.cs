@@ -31,5 +31,7 @@ public class MessageID
     public const uint UI_GAME_RESTART_LEVEL_MANY = 0x00100014;
     public const uint UI_GAME_SKIP_LEVEL_END = 0x00100020;
     public const uint UI_RESET_BACKSTEP_COUNT = 0x00100021;
+    public const uint UI_GAME_SUCCESS_ANIM_STAGE1 = 0x00100022;
+    public const uint UI_GAME_SUCCESS_ANIM_STAGE2 = 0x00100023;
 
 }

@@ -54,7 +54,7 @@ public class MyGameManager : MonoSingleton<MyGameManager>
     {
         if (!bRestart)
         {
-            Singleton<MessageCenter>.Instance.SendNotification(MessageId.LevelEnterMessage);
+            Singleton<MessageCenter>.Instance.SendNotification(MessageID.UI_GAME_RESET);
             InlandSdkTools.instance.LevelStart(levelID);
         }
         else
@@ -180,12 +180,12 @@ public class MyGameManager : MonoSingleton<MyGameManager>
         MonoSingleton<PlayerData>.Instance.PassLevel(_currentLevelIndex, 1);
         MonoSingleton<PlayerData>.Instance.NextLevel();
         EnterGame(MonoSingleton<PlayerData>.Instance.CurrentEnterLv);
-        Singleton<MessageCenter>.Instance.SendNotification(MessageId.LevelSkipMessage);
+        Singleton<MessageCenter>.Instance.SendNotification(MessageID.UI_GAME_SKIP_LEVEL_END);
     }
 
     public void OnLevelPassed(float usedTime)
     {
-        Singleton<MessageCenter>.Instance.SendNotification(MessageId.LevelPassedMessage);
+        Singleton<MessageCenter>.Instance.SendNotification(MessageID.UI_GAME_LEVEL_PASSED);
 
         InlandSdkTools.instance.LevelFinish(_currentLevelIndex);
 
@@ -221,12 +221,12 @@ public class MyGameManager : MonoSingleton<MyGameManager>
             if (_currentLevel.CurrentRestartCount == 1)
             {
                 Debug.Log("first restart");
-                Singleton<MessageCenter>.Instance.SendNotification(MessageId.LevelRestartFirstTimeMessage);
+                Singleton<MessageCenter>.Instance.SendNotification(MessageID.UI_GAME_RESTART_LEVEL_FIRST);
             }
             else if (_currentLevel.CurrentRestartCount > MonoSingleton<GameData>.Instance.TooManyRestartCount)
             {
                 Debug.Log("too many restart");
-                Singleton<MessageCenter>.Instance.SendNotification(MessageId.LevelRestartTooManyTimeMessage);
+                Singleton<MessageCenter>.Instance.SendNotification(MessageID.UI_GAME_RESTART_LEVEL_MANY);
             }
         }
     }
@@ -240,17 +240,17 @@ public class MyGameManager : MonoSingleton<MyGameManager>
 
     void SendPlayReplayAni()
     {
-        Singleton<MessageCenter>.Instance.SendNotification(MessageId.LevelPlayReplayAniMessage);
+        Singleton<MessageCenter>.Instance.SendNotification(MessageID.UI_GAME_GAMEFAILED);
     }
 
     void SendPlayHintAni()
     {
-        Singleton<MessageCenter>.Instance.SendNotification(MessageId.LevelPlayHintAniMessage);
+        Singleton<MessageCenter>.Instance.SendNotification(MessageID.UI_GAME_GAMEHINT);
     }
 
     void SendUndoEnable()
     {
-        Singleton<MessageCenter>.Instance.SendNotification(MessageId.LevelUndoEnableMessage);
+        Singleton<MessageCenter>.Instance.SendNotification(MessageID.UI_GAME_UNDODISPLAY);
     }
 
     public IEnumerator GameOver()
