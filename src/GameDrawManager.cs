@@ -306,7 +306,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                     Image image = go.GetComponent<Image>();
                     go.transform.localPosition = pos;
                     // The prefab is scaled so its gridShadowSize-pixel art fills one cell.
-                    go.transform.localScale = new Vector3((float)LevelGridSize / MonoSingleton<GameData>.Instance.gridShadowSize, (float)LevelGridSize / MonoSingleton<GameData>.Instance.gridShadowSize, 1);
+                    go.transform.localScale = new Vector3(LevelGridSize / MonoSingleton<GameData>.Instance.gridShadowSize, LevelGridSize / MonoSingleton<GameData>.Instance.gridShadowSize, 1);
                     gd.GridGo = go;
 
                     gridList.Add(gd);
@@ -347,7 +347,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                 Vector3 pos =posInScene;
                 // Border art is scaled by gridSize, which is separate from the gridShadowSize used
                 // for the cell sprites.
-                Vector3 scale = new Vector3((float)LevelGridSize/ MonoSingleton<GameData>.Instance.gridSize, (float)LevelGridSize / MonoSingleton<GameData>.Instance.gridSize,1);
+                Vector3 scale = new Vector3(LevelGridSize / MonoSingleton<GameData>.Instance.gridSize, LevelGridSize / MonoSingleton<GameData>.Instance.gridSize, 1);
                 // Holes draw only where they touch cells. A hole with no neighbouring cells on the
                 // three sides checked gets nothing.
                 if (allGridInfo[index] == -2)

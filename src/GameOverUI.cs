@@ -5,9 +5,6 @@ using Assets.Script.Common.StateMachine;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Debug = UnityEngine.Debug;
-using Object = System.Object;
-using String = System.String;
 /// <summary>
 /// Level-complete popup: reveals the stars earned on the level just finished, and either closing
 /// path runs GotoNextLevel.

@@ -85,13 +85,13 @@ public class HintUI : HintUIBase
 		{
 			HintItem hintItem = this._hintItems[this._hintItems.Count - 1];
 			this._hintItems.Remove(hintItem);
-			hintItem.EndAnimation(new Action<HintItem>(this.RecoveryItem));
+			hintItem.EndAnimation(this.RecoveryItem);
 		}
 		if (this._recoveryItems.Count > 0)
 		{
 			HintItem recycledItem = this._recoveryItems.Dequeue();
 			recycledItem.transform.localScale = Vector3.one;
-			recycledItem.SetInfo(hintData.info, hintData.iconName, hintData.info2, new Action<HintItem>(this.RecoveryItem));
+			recycledItem.SetInfo(hintData.info, hintData.iconName, hintData.info2, this.RecoveryItem);
 			RectTransform rectTransform = recycledItem.transform as RectTransform;
 			// Moves the reused item to the end of the hierarchy so it draws above items that are
 			// still fading out.
@@ -110,7 +110,7 @@ public class HintUI : HintUIBase
 		{
 			HintItem newItem = CommonFunction.InstantiateObject<HintItem>(this.Gobj_HintItem, this.Gobj_Content.transform);
 			newItem.transform.localScale = Vector3.one;
-			newItem.SetInfo(hintData.info, hintData.iconName, hintData.info2, new Action<HintItem>(this.RecoveryItem));
+			newItem.SetInfo(hintData.info, hintData.iconName, hintData.info2, this.RecoveryItem);
 			newItem.gameObject.SetActive(true);
 			if (this._hintItems.Count == 0)
 			{
@@ -146,7 +146,7 @@ public class HintUI : HintUIBase
 			{
 				slot--;
 			}
-			this._hintItems[i].transform.localPosition = new Vector3(0f, (float)(slot * 70), 0f);
+			this._hintItems[i].transform.localPosition = new Vector3(0f, slot * 70, 0f);
 		}
 	}
 }

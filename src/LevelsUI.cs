@@ -1,6 +1,5 @@
 using Assets.Script.Common.StateMachine;
 using UnityEngine;
-using static LevelsItem;
 
 public class LevelsUI : LevelsUIBase
 {

@@ -10,12 +10,12 @@ public class MenuUI : MenuUIBase
 	/// </summary>
 	private void BindingBtnEvent()
 	{
-		base.Btn_EnterGameBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.BtnEvnt_EnterGameBtn));
-		base.Btn_SelectLevelBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.BtnEvnt_SelectLevelBtn));
-		base.Btn_Settings.onClick.AddListener(new UnityEngine.Events.UnityAction(this.BtnEvnt_Settings));
-		base.Btn_NoAdsBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.BtnEvnt_NoAdsBtn));
-        base.Btn_RateUsBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.BtnEvnt_RateUsBtn));
-        base.Btn_IAPBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.BtnEvnt_IAPBtn));
+		Btn_EnterGameBtn.onClick.AddListener(BtnEvnt_EnterGameBtn);
+		Btn_SelectLevelBtn.onClick.AddListener(BtnEvnt_SelectLevelBtn);
+		Btn_Settings.onClick.AddListener(BtnEvnt_Settings);
+		Btn_NoAdsBtn.onClick.AddListener(BtnEvnt_NoAdsBtn);
+        Btn_RateUsBtn.onClick.AddListener(BtnEvnt_RateUsBtn);
+        Btn_IAPBtn.onClick.AddListener(BtnEvnt_IAPBtn);
     }
 
 	private void BtnEvnt_EnterGameBtn()
@@ -26,8 +26,8 @@ public class MenuUI : MenuUIBase
     private void BtnEvnt_SelectLevelBtn()
     {
         // Opens level selection before closing the menu, then logs the custom event.
-        Singleton<UIManager>.Instance.ShowGameUI("LevelsUI", new object[0]);
-        Singleton<UIManager>.Instance.CloseGameUI("MenuUI", null);
+        Singleton<UIManager>.Instance.ShowGameUI("LevelsUI");
+        Singleton<UIManager>.Instance.CloseGameUI("MenuUI");
         MonoSingleton<GamePlayData>.Instance.ResetNoActionTime();
         InlandSdkTools.instance.CustomEvent(CustomEventType.go_select_level.ToString());
     }
@@ -56,7 +56,7 @@ public class MenuUI : MenuUIBase
     private void BtnEvnt_RateUsBtn()
     {
         MonoSingleton<GamePlayData>.Instance.ResetNoActionTime();
-        Singleton<UIManager>.Instance.ShowGameUI("EvaluationUI", new object[0]);
+        Singleton<UIManager>.Instance.ShowGameUI("EvaluationUI");
         InlandSdkTools.instance.CustomEvent(CustomEventType.go_rate_us.ToString());
     }
 

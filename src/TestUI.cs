@@ -26,32 +26,26 @@ public class TestUI : TestUIBase
 		if (msgID == Msg_ChangTitle)
 		{
 			// content[0] must be non-null, or ToString throws.
-			base.Txt_Title.text = content[0].ToString();
+			Txt_Title.text = content[0].ToString();
 		}
 	}
 
 	private void BindingBtnEvent()
 	{
-		base.Btn_Click1.onClick.AddListener(new UnityEngine.Events.UnityAction(this.BtnEvnt_Click1));
-		base.Btn_Click2.onClick.AddListener(new UnityEngine.Events.UnityAction(this.BtnEvnt_Click2));
+		Btn_Click1.onClick.AddListener(BtnEvnt_Click1);
+		Btn_Click2.onClick.AddListener(BtnEvnt_Click2);
 	}
 
 	private void BtnEvnt_Click1()
 	{
 		Debug.Log("BtnEvnt_Click1");
-		Singleton<MessageCenter>.Instance.SendNotification(Msg_ChangTitle, new object[]
-		{
-			"click1"
-		});
+		Singleton<MessageCenter>.Instance.SendNotification(Msg_ChangTitle, "click1");
 	}
 
 	private void BtnEvnt_Click2()
 	{
 		Debug.Log("BtnEvnt_Click2");
-		Singleton<MessageCenter>.Instance.SendNotification(Msg_ChangTitle, new object[]
-		{
-			"click2"
-		});
+		Singleton<MessageCenter>.Instance.SendNotification(Msg_ChangTitle, "click2");
 	}
 
 	protected override void OnInitialize(Transform uiRoot)
@@ -83,7 +77,7 @@ public class TestUI : TestUIBase
 	protected override void DoShowAnimation()
 	{
 		base.DoShowAnimation();
-		base.Btn_Click1.transform.DOLocalMoveY(-95f, 1f, false);
+		Btn_Click1.transform.DOLocalMoveY(-95f, 1f);
 		Debug.Log("TestUI DoShowAnimation");
 	}
 
@@ -94,7 +88,7 @@ public class TestUI : TestUIBase
 	protected override void DoCloseAnimation(Action callback)
 	{
 		Debug.Log("TestUI DoCloseAnimation");
-		base.Btn_Click1.transform.DOLocalMoveY(102f, 1f, false).OnComplete(delegate
+		Btn_Click1.transform.DOLocalMoveY(102f, 1f).OnComplete(delegate
 		{
 			if (callback != null)
 			{

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using System;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class UICommonAnim_Fade : UIBase

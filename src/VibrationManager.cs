@@ -40,7 +40,7 @@ public class ShakeInstance
 
         // A random start offset into the noise, so shakes started together don't trace the same
         // path.
-        this.deltaTime = (float)Random.Range(-100, 100);
+        this.deltaTime = Random.Range(-100, 100);
     }
 
     public Vector3 Update()

@@ -18,7 +18,7 @@ namespace Spine.Unity.Examples
 			goalPoint.z = Mathf.Clamp(goalPoint.z, this.min.z, this.max.z);
 			// With smoothing 5 at 60 fps, t is about 0.083, so the camera closes about 8% of the
 			// remaining gap each frame.
-			base.transform.position = Vector3.Lerp(base.transform.position, goalPoint, this.smoothing * Time.deltaTime);
+			transform.position = Vector3.Lerp(transform.position, goalPoint, this.smoothing * Time.deltaTime);
 		}
 	}
 }

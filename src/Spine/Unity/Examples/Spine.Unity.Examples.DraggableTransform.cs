@@ -27,7 +27,7 @@ namespace Spine.Unity.Examples
 		/// </summary>
 		private void OnMouseDrag ()
 		{
-			base.transform.Translate(this.mouseDeltaWorld);
+			transform.Translate(this.mouseDeltaWorld);
 		}
 	}
 }
