@@ -16,7 +16,6 @@ public class ConfigManager : Singleton<ConfigManager>
     {
         string path = typeof(F).ToString();
         path = string.Format("Config/{0}", path);
-        string content = string.Empty;
         System.Runtime.Serialization.IFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
         Stream s = null;
 

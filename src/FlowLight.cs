@@ -80,8 +80,7 @@ public class FlowLight : MonoBehaviour {
                 yield return null;
             }
             // The integer overload excludes the upper bound, so the pause is 2, 3 or 4 seconds.
-            var tmp = Random.Range(2, 5);
-            yield return new WaitForSeconds(tmp);
+            yield return new WaitForSeconds(Random.Range(2, 5));
         }
     }
     

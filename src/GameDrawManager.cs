@@ -109,7 +109,6 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
             {
                 if (actionList[i] == DrawActionType.SetBackGround)
                 {
-                    Level level = MyGameManager.Instance.GetCurrentLevel();
                     // A fold still turning ends here, so its callback runs on the board it was
                     // made for before that board is cleared.
                     if (CopyTweenerCache != null && CopyTweenerCache.IsPlaying())
@@ -181,7 +180,6 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
     /// </summary>
     void ClearAll()
     {
-        Level level = MyGameManager.Instance.GetCurrentLevel();
         for (int i = 0; i < gridList.Count; i++)
         {
             GridInfo gd = gridList[i];
@@ -303,7 +301,6 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                     pos.y = pos.y - Screen.height / 2f;
                     GameObject go = GameObject.Instantiate(GetGridSpriteGameObject(gd.ColorType));
                     go.transform.SetParent(gridRoot.transform);
-                    Image image = go.GetComponent<Image>();
                     go.transform.localPosition = pos;
                     // The prefab is scaled so its gridShadowSize-pixel art fills one cell.
                     go.transform.localScale = new Vector3(LevelGridSize / MonoSingleton<GameData>.Instance.gridShadowSize, LevelGridSize / MonoSingleton<GameData>.Instance.gridShadowSize, 1);
@@ -344,7 +341,6 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                 Vector3 posInScene = new Vector3(StartGridPositionInScene.x + j * LevelGridSize, StartGridPositionInScene.y + i * LevelGridSize, 0);
                 posInScene.x -= Screen.width / 2f;
                 posInScene.y -= Screen.height / 2f;
-                Vector3 pos =posInScene;
                 // Border art is scaled by gridSize, which is separate from the gridShadowSize used
                 // for the cell sprites.
                 Vector3 scale = new Vector3(LevelGridSize / MonoSingleton<GameData>.Instance.gridSize, LevelGridSize / MonoSingleton<GameData>.Instance.gridSize, 1);
@@ -360,7 +356,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.InSideLeftTopCornerGameObject);
                         o1.transform.SetParent(gridRoot.transform);
-                        o1.transform.localPosition = pos;
+                        o1.transform.localPosition = posInScene;
                         o1.transform.localScale = scale;
                     }
                     else if (leftIsNull == 1 && bottomLeftIsNull == 1 && bottomIsNull == 0)
@@ -484,7 +480,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.LeftTopCornerGameObject);
                         o1.transform.SetParent(gridRoot.transform);
-                        o1.transform.localPosition = pos;
+                        o1.transform.localPosition = posInScene;
                         o1.transform.localScale = scale;
                     }
                     else if (leftIsNull == 0 && bottomLeftIsNull == 0 && bottomIsNull == 1)
@@ -616,7 +612,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                         {
                             GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.LeftBottomCornerGameObject);
                             o1.transform.SetParent(gridRoot.transform);
-                            o1.transform.localPosition = pos;
+                            o1.transform.localPosition = posInScene;
                             o1.transform.localScale = scale;
                         }
                         else
@@ -642,7 +638,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                         {
                             GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.RightBottomCornerGameObject);
                             o1.transform.SetParent(gridRoot.transform);
-                            o1.transform.localPosition = pos;
+                            o1.transform.localPosition = posInScene;
                             o1.transform.localScale = scale;
                         }
                     }
@@ -680,7 +676,6 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
             return;
         }
         int horNum = l.GetHorizontalNum();
-        int blockCount = l.GetColoredBlockCount();
         for (int i = 0; i < action.AddChildBlockList.Count; i++)
         {
             GameObject go = GameObject.Instantiate(MonoSingleton<GameData>.Instance.baseGameObject[action.blockIndex]);
@@ -794,9 +789,6 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
             return;
         }
 
-        int horNum = level.GetHorizontalNum();
-        int blockCount = level.GetColoredBlockCount();
-
         List<PositionInfo> oldList = action.OldChildBlockList;
         GameObject parentGO = new GameObject("newMovie");
         // The pivot sits half a cell from the rotate root in the fold direction, which is the
@@ -909,18 +901,16 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                     // Changing a sharedMaterial tints every object that uses that material, not
                     // just this block.
                     Material t = blockDic[NoMovePosList[i].y * tmpHorizontalNum + NoMovePosList[i].x].GetComponent<MeshRenderer>().sharedMaterial;
-                    Tweener tweener = t.DOColor(MonoSingleton<GameData>.Instance.HighLightColor, 0.2f).SetEase(MonoSingleton<GameData>.Instance.ShineColorCurve);
+                    t.DOColor(MonoSingleton<GameData>.Instance.HighLightColor, 0.2f).SetEase(MonoSingleton<GameData>.Instance.ShineColorCurve);
                 }
             }
         });
     }
     /// <summary>
-    /// Shows every block that was created inactive. The level lookup here is not used by the loop.
+    /// Shows every block that was created inactive.
     /// </summary>
     void ActiveAllBlock()
     {
-        Level l = MyGameManager.Instance.GetCurrentLevel();
-        bool needShowTips = l.IsShowTips();
         foreach(KeyValuePair<int,GameObject> keyValue in blockDic)
         {
 
@@ -999,8 +989,6 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
             return;
         }
 
-        int horNum = level.GetHorizontalNum();
-        int vertNum = level.GetColoredBlockCount();
         List<PositionInfo> oldList = action.OldChildBlockList;
         GameObject parentGO = new GameObject("newMovie");
         if (action.dir == CopyDirection.Down)
@@ -1077,8 +1065,6 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
             return;
         }
 
-        int horNum = level.GetHorizontalNum();
-        int vertNum = level.GetColoredBlockCount();
         List<PositionInfo> oldList = action.OldChildBlockList;
         GameObject parentGO = new GameObject("newMovie");
         if (action.dir == CopyDirection.Down)
@@ -1251,7 +1237,6 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                     pos.y -= Screen.height / 2;
                     GameObject go = GameObject.Instantiate(MonoSingleton<GameData>.Instance.baseGridObject);
                     go.transform.SetParent(gridRoot.transform);
-                    Image image = go.GetComponent<Image>();
                     go.transform.localPosition = pos;
                     go.transform.localScale = new Vector3((float)LevelGridSize / 100, (float)LevelGridSize / 100, 1);
                     gd.GridGo = go;
@@ -1282,7 +1267,6 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
             return;
         }
         int horNum = l.GetHorizontalNum();
-        int blockCount = l.GetColoredBlockCount();
         for (int i = 0; i < action.AddChildBlockList.Count; i++)
         {
             int originX = action.AddChildBlockList[i].x;
@@ -1333,12 +1317,6 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
         MonoSingleton<SoundManager>.Instance.PlayerSound("broken");
         Level level = MyGameManager.Instance.GetCurrentLevel();
         int levelHorizontalNum = level.GetHorizontalNum();
-        int levelVerticalNum = level.GetVerticalNum();
-        int topIndex = levelVerticalNum - 1;
-        int leftIndex = 0;
-        float tmpTime = 0;
-        List<float> tmpDelayList = new List<float>();
- 
         for (int i = 0; i < levelHorizontalNum; i++)
         {
             StartCoroutine(BrokenSingleVert(i));

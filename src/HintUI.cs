@@ -23,26 +23,25 @@ public class HintData
 	/// </summary>
 	public void ParserInfo(string str)
 	{
-		string input = str;
-		if (!string.IsNullOrEmpty(input))
+		if (!string.IsNullOrEmpty(str))
 		{
-			int firstIndex = input.IndexOf('#');
-			int lastIndex = input.LastIndexOf('#');
+			int firstIndex = str.IndexOf('#');
+			int lastIndex = str.LastIndexOf('#');
 			if (firstIndex != -1 && lastIndex != -1 && firstIndex != lastIndex)
 			{
-				this.info = input.Substring(0, firstIndex);
+				this.info = str.Substring(0, firstIndex);
 				// Only the first and last '#' split the string, so any '#' between them stays
 				// inside iconName.
-				this.iconName = input.Substring(firstIndex + 1, lastIndex - firstIndex - 1);
+				this.iconName = str.Substring(firstIndex + 1, lastIndex - firstIndex - 1);
                 // A trailing '#' leaves info2 empty.
-                if (lastIndex != input.Length - 1)
+                if (lastIndex != str.Length - 1)
                 {
-                    this.info2 = input.Substring(lastIndex + 1, input.Length - lastIndex - 1);
+                    this.info2 = str.Substring(lastIndex + 1, str.Length - lastIndex - 1);
                 }
 			}
 			else
 			{
-				this.info = input;
+				this.info = str;
 			}
 		}
 	}

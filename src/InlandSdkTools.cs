@@ -338,8 +338,7 @@ public class InlandSdkTools : MonoBehaviour
     {
         IniAnroid();
 
-        bool result = jo.Call<bool>("showMarket");
-        return result;
+        return jo.Call<bool>("showMarket");
     }
 
     public bool ShowAdTip()

@@ -127,7 +127,6 @@ public class Level
             if (config.AllGridInfo[i] >= 16)
             {
                 int x = (int) (config.levelMapping.x + 0.01f);
-                int y = (int) (config.levelMapping.y + 0.01f);
                 int index = config.AllGridInfo[i] - 16;
                 if (!data.AllBlocks.ContainsKey(index))
                 {
