@@ -331,12 +331,12 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                 // Each flag is 1 when that neighbour is an in-bounds cell and 0 when it is a hole
                 // or off the grid. The bounds checks stop the index arithmetic from reading past
                 // the config list.
-                int leftIsNull; if (j == 0) { leftIsNull = 0; } else { if (allGridInfo[leftIndex] == -2) { leftIsNull = 0; } else { leftIsNull = 1; } }
-                int bottomLeftIsNull; if (i == verticalNum - 1 || j == 0) { bottomLeftIsNull = 0; } else { if (allGridInfo[bottomLeftIndex] == -2) { bottomLeftIsNull = 0; } else { bottomLeftIsNull = 1; } }
-                int bottomIsNull; if (i == verticalNum - 1) { bottomIsNull = 0; } else { if (allGridInfo[bottomIndex] == -2) { bottomIsNull = 0; } else { bottomIsNull = 1; } }
-                int rightIsNull; if (j == horizontalNum - 1) { rightIsNull = 0; } else { if (allGridInfo[rightIndex] == -2) { rightIsNull = 0; } else { rightIsNull = 1; } }
-                int bottomRightIsNull; if (i == verticalNum - 1 || j == horizontalNum - 1) { bottomRightIsNull = 0; } else { if (allGridInfo[bottomRightIndex] == -2) { bottomRightIsNull = 0; } else { bottomRightIsNull = 1; } }
-                int topLeftIsNull; if (i == 0 || j == 0) { topLeftIsNull = 0; } else { if (allGridInfo[topLeftIndex] == -2) { topLeftIsNull = 0; } else { topLeftIsNull = 1; } }
+                int leftIsCell; if (j == 0) { leftIsCell = 0; } else { if (allGridInfo[leftIndex] == -2) { leftIsCell = 0; } else { leftIsCell = 1; } }
+                int bottomLeftIsCell; if (i == verticalNum - 1 || j == 0) { bottomLeftIsCell = 0; } else { if (allGridInfo[bottomLeftIndex] == -2) { bottomLeftIsCell = 0; } else { bottomLeftIsCell = 1; } }
+                int bottomIsCell; if (i == verticalNum - 1) { bottomIsCell = 0; } else { if (allGridInfo[bottomIndex] == -2) { bottomIsCell = 0; } else { bottomIsCell = 1; } }
+                int rightIsCell; if (j == horizontalNum - 1) { rightIsCell = 0; } else { if (allGridInfo[rightIndex] == -2) { rightIsCell = 0; } else { rightIsCell = 1; } }
+                int bottomRightIsCell; if (i == verticalNum - 1 || j == horizontalNum - 1) { bottomRightIsCell = 0; } else { if (allGridInfo[bottomRightIndex] == -2) { bottomRightIsCell = 0; } else { bottomRightIsCell = 1; } }
+                int topLeftIsCell; if (i == 0 || j == 0) { topLeftIsCell = 0; } else { if (allGridInfo[topLeftIndex] == -2) { topLeftIsCell = 0; } else { topLeftIsCell = 1; } }
 
                 Vector3 posInScene = new Vector3(StartGridPositionInScene.x + j * LevelGridSize, StartGridPositionInScene.y + i * LevelGridSize, 0);
                 posInScene.x -= Screen.width / 2f;
@@ -348,18 +348,18 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                 // three sides checked gets nothing.
                 if (allGridInfo[index] == -2)
                 {
-                    if (leftIsNull == 0 && bottomLeftIsNull == 0 && bottomIsNull == 0)
+                    if (leftIsCell == 0 && bottomLeftIsCell == 0 && bottomIsCell == 0)
                     {
                         continue;
                     }
-                    else if (leftIsNull == 1 && bottomLeftIsNull == 1 && bottomIsNull == 1)
+                    else if (leftIsCell == 1 && bottomLeftIsCell == 1 && bottomIsCell == 1)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.InSideLeftTopCornerGameObject);
                         o1.transform.SetParent(gridRoot.transform);
                         o1.transform.localPosition = posInScene;
                         o1.transform.localScale = scale;
                     }
-                    else if (leftIsNull == 1 && bottomLeftIsNull == 1 && bottomIsNull == 0)
+                    else if (leftIsCell == 1 && bottomLeftIsCell == 1 && bottomIsCell == 0)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.RightUpBorderGameObject);
                         o1.transform.SetParent(gridRoot.transform);
@@ -378,7 +378,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                         o2.transform.localPosition = tmpPos;
                         o2.transform.localScale = scale;
                     }
-                    else if (leftIsNull == 0 && bottomLeftIsNull == 1 && bottomIsNull == 1)
+                    else if (leftIsCell == 0 && bottomLeftIsCell == 1 && bottomIsCell == 1)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.BottomRightBorderGameObject);
                         o1.transform.SetParent(gridRoot.transform);
@@ -395,7 +395,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                         o2.transform.localPosition = tmpPos;
                         o2.transform.localScale = scale;
                     }
-                    else if (leftIsNull == 0 && bottomLeftIsNull == 0 && bottomIsNull == 1)
+                    else if (leftIsCell == 0 && bottomLeftIsCell == 0 && bottomIsCell == 1)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.LeftBottomCornerGameObject);
                         o1.transform.SetParent(gridRoot.transform);
@@ -405,7 +405,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                         o1.transform.localPosition = tmpPos;
                         o1.transform.localScale = scale;
                     }
-                    else if (leftIsNull == 0 && bottomLeftIsNull == 1 && bottomIsNull == 0)
+                    else if (leftIsCell == 0 && bottomLeftIsCell == 1 && bottomIsCell == 0)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.RightBottomCornerGameObject);
                         o1.transform.SetParent(gridRoot.transform);
@@ -415,7 +415,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                         o1.transform.localPosition = tmpPos;
                         o1.transform.localScale = scale;
                     }
-                    else if (leftIsNull == 1 && bottomLeftIsNull == 0 && bottomIsNull == 0)
+                    else if (leftIsCell == 1 && bottomLeftIsCell == 0 && bottomIsCell == 0)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.RightTopCornerGameObject);
                         o1.transform.SetParent(gridRoot.transform);
@@ -425,7 +425,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                         o1.transform.localPosition = tmpPos;
                         o1.transform.localScale = scale;
                     }
-                    else if (leftIsNull == 1 && bottomLeftIsNull == 0 && bottomIsNull == 1)
+                    else if (leftIsCell == 1 && bottomLeftIsCell == 0 && bottomIsCell == 1)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.InSideRightBottomCornerGameObject);
                         o1.transform.SetParent(gridRoot.transform);
@@ -446,7 +446,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                     }
                     // In the last column, a hole with a cell in row i+1 also needs the outer
                     // corner on its right edge.
-                    if (j == horizontalNum - 1 && bottomIsNull == 1)
+                    if (j == horizontalNum - 1 && bottomIsCell == 1)
                     {
                         GameObject go3 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.RightBottomCornerGameObject);
                         go3.transform.SetParent(gridRoot.transform);
@@ -460,7 +460,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                     // its left adds that corner itself.
                     if (i == 0)
                     {
-                        if (leftIsNull != 0)
+                        if (leftIsCell != 0)
                         {
                             GameObject go3 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.RightBottomCornerGameObject);
                             go3.transform.SetParent(gridRoot.transform);
@@ -476,14 +476,14 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                 {
                     // For a cell, the three neighbour flags choose the outer, inside or straight
                     // edge pieces on its left side.
-                    if (leftIsNull == 0 && bottomLeftIsNull == 0 && bottomIsNull == 0)
+                    if (leftIsCell == 0 && bottomLeftIsCell == 0 && bottomIsCell == 0)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.LeftTopCornerGameObject);
                         o1.transform.SetParent(gridRoot.transform);
                         o1.transform.localPosition = posInScene;
                         o1.transform.localScale = scale;
                     }
-                    else if (leftIsNull == 0 && bottomLeftIsNull == 0 && bottomIsNull == 1)
+                    else if (leftIsCell == 0 && bottomLeftIsCell == 0 && bottomIsCell == 1)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.LeftUpBorderGameObject);
                         o1.transform.SetParent(gridRoot.transform);
@@ -502,7 +502,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                         o2.transform.localPosition = tmpPos;
                         o2.transform.localScale = scale;
                     }
-                    else if (leftIsNull == 0 && bottomLeftIsNull == 1 && bottomIsNull == 0)
+                    else if (leftIsCell == 0 && bottomLeftIsCell == 1 && bottomIsCell == 0)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.InSideRightTopCornerGameObject);
                         o1.transform.SetParent(gridRoot.transform);
@@ -521,7 +521,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                         o2.transform.localScale = scale;
 
                     }
-                    else if (leftIsNull == 0 && bottomLeftIsNull == 1 && bottomIsNull == 1)
+                    else if (leftIsCell == 0 && bottomLeftIsCell == 1 && bottomIsCell == 1)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.InSideRightTopCornerGameObject);
                         o1.transform.SetParent(gridRoot.transform);
@@ -531,7 +531,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                         o1.transform.localPosition = tmpPos;
                         o1.transform.localScale = scale;
                     }
-                    else if (leftIsNull == 1 && bottomLeftIsNull == 0 && bottomIsNull == 1)
+                    else if (leftIsCell == 1 && bottomLeftIsCell == 0 && bottomIsCell == 1)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.InSideRightBottomCornerGameObject);
                         o1.transform.SetParent(gridRoot.transform);
@@ -542,7 +542,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                         o1.transform.localPosition = tmpPos;
                         o1.transform.localScale = scale;
                     }
-                    else if (leftIsNull == 1 && bottomLeftIsNull == 0 && bottomIsNull == 0)
+                    else if (leftIsCell == 1 && bottomLeftIsCell == 0 && bottomIsCell == 0)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.TopRightBorderGameObject);
                         o1.transform.SetParent(gridRoot.transform);
@@ -562,7 +562,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                         o2.transform.localScale = scale;
 
                     }
-                    else if (leftIsNull == 1 && bottomLeftIsNull == 1 && bottomIsNull == 0)
+                    else if (leftIsCell == 1 && bottomLeftIsCell == 1 && bottomIsCell == 0)
                     {
                         GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.InSideLeftBottomCornerGameObject);
                         o1.transform.SetParent(gridRoot.transform);
@@ -578,7 +578,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                     // when row i+1 has no cell, and two straight pieces when it does.
                     if (j == horizontalNum - 1)
                     {
-                        if (bottomIsNull == 0)
+                        if (bottomIsCell == 0)
                         {
                             GameObject go3 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.RightTopCornerGameObject);
                             go3.transform.SetParent(gridRoot.transform);
@@ -608,7 +608,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                     // added when the cell is also in the last column.
                     if (i == 0)
                     {
-                        if (leftIsNull == 0)
+                        if (leftIsCell == 0)
                         {
                             GameObject o1 = GameObject.Instantiate(MonoSingleton<GameData>.Instance.LeftBottomCornerGameObject);
                             o1.transform.SetParent(gridRoot.transform);
@@ -836,38 +836,38 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                 go.transform.rotation = Quaternion.Euler(0, 90, 0);
             }
         }
-        Quaternion tmpQuter;
+        Quaternion startRotation;
         Vector3 destination;
 
         if (action.dir == CopyDirection.Down)
         {
             // The fold starts already tilted 30 degrees and finishes at 180, where the copies lie
             // over the new cells.
-            tmpQuter = Quaternion.Euler(-30, 0, 0);
+            startRotation = Quaternion.Euler(-30, 0, 0);
             destination = new Vector3(-180, 0, 0);
         }
         else if (action.dir == CopyDirection.Left)
         {
-            tmpQuter = Quaternion.Euler(0, 0, 30);
+            startRotation = Quaternion.Euler(0, 0, 30);
             destination = new Vector3(0, 0, 180);
         }
         else if (action.dir == CopyDirection.Right)
         {
-            tmpQuter = Quaternion.Euler(0, 0, -30);
+            startRotation = Quaternion.Euler(0, 0, -30);
             destination = new Vector3(0, 0, -180);
         }
         else if (action.dir == CopyDirection.Up)
         {
-            tmpQuter = Quaternion.Euler(30, 0, 0);
+            startRotation = Quaternion.Euler(30, 0, 0);
             destination = new Vector3(180, 0, 0);
         }
         else
         {
             Debug.LogError("Wrong dir ");
-            tmpQuter = Quaternion.Euler(0, 0, 0);
+            startRotation = Quaternion.Euler(0, 0, 0);
             destination = new Vector3(0, 0, 0);
         }
-        parentGO.transform.localRotation = tmpQuter;
+        parentGO.transform.localRotation = startRotation;
         CopyTweenerCache = parentGO.transform.DORotate(destination, MonoSingleton<GameData>.Instance.RotateTime).SetEase(MonoSingleton<GameData>.Instance.RotateCurve);
         List<int> tmpShineBlockList = action.NoMoveBlockList;
         MonoSingleton<SoundManager>.Instance.PlayerSound("copy");
@@ -1015,36 +1015,36 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
             go.transform.localScale = new Vector3(GridScaleInWorld * MonoSingleton<GameData>.Instance.GridContentScale, go.transform.localScale.y, GridScaleInWorld * MonoSingleton<GameData>.Instance.GridContentScale);
             go.transform.parent = parentGO.transform;
         }
-        Quaternion tmpQuter;
+        Quaternion startRotation;
         Quaternion destination;
 
         if (action.dir == CopyDirection.Down)
         {
-            tmpQuter = Quaternion.Euler(-150, 0, 0);
+            startRotation = Quaternion.Euler(-150, 0, 0);
             destination = Quaternion.Euler(0, 0, 0);
         }
         else if (action.dir == CopyDirection.Left)
         {
-            tmpQuter = Quaternion.Euler(0, 0, 150);
+            startRotation = Quaternion.Euler(0, 0, 150);
             destination = Quaternion.Euler(0, 0, 0);
         }
         else if (action.dir == CopyDirection.Right)
         {
-            tmpQuter = Quaternion.Euler(0, 0, -150);
+            startRotation = Quaternion.Euler(0, 0, -150);
             destination = Quaternion.Euler(0, 0, 0);
         }
         else if (action.dir == CopyDirection.Up)
         {
-            tmpQuter = Quaternion.Euler(150, 0, 0);
+            startRotation = Quaternion.Euler(150, 0, 0);
             destination = Quaternion.Euler(0, 0, 0);
         }
         else
         {
             Debug.LogError("Wrong dir ");
-            tmpQuter = Quaternion.Euler(0, 0, 0);
+            startRotation = Quaternion.Euler(0, 0, 0);
             destination = Quaternion.Euler(0, 0, 0);
         }
-        parentGO.transform.localRotation = tmpQuter;
+        parentGO.transform.localRotation = startRotation;
         CopyTweenerCache = parentGO.transform.DORotateQuaternion(destination, MonoSingleton<GameData>.Instance.RotateTime).SetEase(MonoSingleton<GameData>.Instance.RotateCurve);
         CopyTweenerCache.OnComplete(() => 
         {
@@ -1092,36 +1092,36 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
             
             go.transform.parent = parentGO.transform;
         }
-        Quaternion tmpQuter;
+        Quaternion startRotation;
         Quaternion destination;
 
         if (action.dir == CopyDirection.Down)
         {
-            tmpQuter = Quaternion.Euler(-30, 0, 0);
+            startRotation = Quaternion.Euler(-30, 0, 0);
             destination = Quaternion.Euler(-120, 0, 0);
         }
         else if(action.dir == CopyDirection.Left)
         {
-            tmpQuter = Quaternion.Euler(0, 0, 30);
+            startRotation = Quaternion.Euler(0, 0, 30);
             destination = Quaternion.Euler(0, 0, 120);
         }
         else if (action.dir == CopyDirection.Right)
         {
-            tmpQuter = Quaternion.Euler(0, 0, -30);
+            startRotation = Quaternion.Euler(0, 0, -30);
             destination = Quaternion.Euler(0, 0, -120);
         }
         else if (action.dir == CopyDirection.Up)
         {
-            tmpQuter = Quaternion.Euler(30, 0, 0);
+            startRotation = Quaternion.Euler(30, 0, 0);
             destination = Quaternion.Euler(120, 0, 0);
         }
         else
         {
             Debug.LogError("Wrong dir ");
-            tmpQuter = Quaternion.Euler(0, 0, 0);
+            startRotation = Quaternion.Euler(0, 0, 0);
             destination = Quaternion.Euler(0, 0, 0);
         }
-        parentGO.transform.localRotation = tmpQuter;
+        parentGO.transform.localRotation = startRotation;
         CopyTweenerCache = parentGO.transform.DORotateQuaternion(destination, MonoSingleton<GameData>.Instance.RotateTime).SetEase(MonoSingleton<GameData>.Instance.FailRotateCurve);
         CopyTweenerCache.OnComplete(() =>
         {
@@ -1327,7 +1327,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
        
     }
 
-    IEnumerator BrokenSingleVert(int horNumm)
+    IEnumerator BrokenSingleVert(int column)
     {
         if (Rtrans_brokenParticleRoot == null)
         {
@@ -1340,7 +1340,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
         for (int j = levelVerticalNum - 1; j >= 0; j--)
         {
             yield return new WaitForSeconds(MonoSingleton<GameData>.Instance.BrokenVertDelay);
-            int tmpI = j * levelHorizontalNum + horNumm;
+            int tmpI = j * levelHorizontalNum + column;
             if (blockDic.ContainsKey(tmpI))
             {
                 GameObject blockGO = blockDic[tmpI];
@@ -1371,7 +1371,7 @@ public class GameDrawManager : MonoSingleton<GameDrawManager>
                     BrokenParticle = GameObject.Instantiate(MonoSingleton<GameData>.Instance.BrokenParticles[int.Parse(blockGO.tag)]);
                 }
                 BrokenParticle.transform.parent = brokenParticleRoot.transform;
-                Vector3 posInScene = new Vector3(StartGridPositionInScene.x + horNumm * LevelGridSize, StartGridPositionInScene.y + j * LevelGridSize, 0);
+                Vector3 posInScene = new Vector3(StartGridPositionInScene.x + column * LevelGridSize, StartGridPositionInScene.y + j * LevelGridSize, 0);
                 // Converts the cell's screen pixel position onto the particle canvas through the
                 // UI camera. If the conversion fails, the particle keeps its spawn position.
                 if (RectTransformUtility.ScreenPointToWorldPointInRectangle(Rtrans_brokenParticleRoot, posInScene, UIManager.Instance.UICamera, out pos))

@@ -430,9 +430,9 @@ public class GameUI : GameUIBase
     {
         // An endless yoyo pulse that ResetReplayButton stops. Each call starts another tween on
         // the same transform.
-        Tweener leftReplayBtn = Btn_ReplayBtn.gameObject.transform.DOScale(new Vector3(1.2f, 1.2f, 1f), 0.6f);
-        leftReplayBtn.SetEase(Ease.Linear);
-        leftReplayBtn.SetLoops(-1, LoopType.Yoyo);
+        Tweener pulse = Btn_ReplayBtn.gameObject.transform.DOScale(new Vector3(1.2f, 1.2f, 1f), 0.6f);
+        pulse.SetEase(Ease.Linear);
+        pulse.SetLoops(-1, LoopType.Yoyo);
     }
     
     private void ResetReplayButton()

@@ -180,7 +180,7 @@ public class InlandSdkTools : MonoBehaviour
         // Native code returns milliseconds since 1970-01-01. The result goes to curdateTime only;
         // NowTime still returns the device clock.
         long receiveData = jo.Call<long>("getStandardTime");
-        curdateTime = dtVal2Bcd(receiveData);
+        curdateTime = MillisecondsToDateTime(receiveData);
     }
 
     private DateTime curdateTime;
@@ -194,7 +194,7 @@ public class InlandSdkTools : MonoBehaviour
     }
 
 
-    private ulong GetDateTime(DateTime dt)
+    private ulong GetUnixSeconds(DateTime dt)
     {
         ulong retval = 0;
         try
@@ -212,7 +212,7 @@ public class InlandSdkTools : MonoBehaviour
         return retval;
     }
 
-    private DateTime dtVal2Bcd(long dtVal)
+    private DateTime MillisecondsToDateTime(long dtVal)
     {
         // For example, 86400000 ms gives 1970-01-02 00:00, with DateTimeKind Unspecified.
         DateTime dt = new DateTime(1970, 1, 1);

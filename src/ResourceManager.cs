@@ -53,15 +53,15 @@ public sealed class ResourceManager : MonoSingleton<ResourceManager>
     public AudioClip LoadAudioClip( string assetName)
     {
         string path = "Sound/" + assetName;
-        AudioClip gameObject = Load<AudioClip>(path);
+        AudioClip clip = Load<AudioClip>(path);
 
-        if (gameObject == null)
+        if (clip == null)
         {
             Debug.LogError(path + " asset == null pls check the path");
             return null;
         }
 
-        return gameObject;
+        return clip;
     }
 
     public Sprite LoadSprite(string assetName)
@@ -81,32 +81,32 @@ public sealed class ResourceManager : MonoSingleton<ResourceManager>
     public Texture LoadTexture(string assetName)
     {
         string path = "Image/" + assetName;
-        Texture sprite = Load<Texture>(path);
+        Texture texture = Load<Texture>(path);
 
 
-        if (sprite == null)
+        if (texture == null)
         {
             Debug.LogError(path + " asset == null pls check the path");
             return null;
         }
 
-        return sprite;
+        return texture;
     }
 
 
     public TextAsset LoadBytes( string assetName)
     {
         string path = "Config/" + assetName;
-        TextAsset sprite = Load<TextAsset>(path);
+        TextAsset textAsset = Load<TextAsset>(path);
 
 
-        if (sprite == null)
+        if (textAsset == null)
         {
             Debug.LogError(path + " asset == null pls check the path");
             return null;
         }
 
-        return sprite;
+        return textAsset;
     }
 
     public GameObject LoadEffectObj( string assetName)
@@ -127,15 +127,15 @@ public sealed class ResourceManager : MonoSingleton<ResourceManager>
     public Font LoadFont( string assetName)
     {
         string path = "Font/" + assetName;
-        Font sprite = Load<Font>(path);
+        Font font = Load<Font>(path);
 
-        if (sprite == null)
+        if (font == null)
         {
             Debug.LogError(path + " asset == null pls check the path");
             return null;
         }
 
-        return sprite;
+        return font;
     }
 
     public AnimationClip LoadAnimationClip(string assetName)

@@ -93,11 +93,11 @@ public class ScreenDebug : MonoSingleton<ScreenDebug>
     {
         Vector3 center = b.center;
         Vector3 min = b.center - b.extents;
-        Vector3 vector = b.center + b.extents;
-        Debug.DrawLine(new Vector3(min.x, min.y, center.z), new Vector3(vector.x, min.y, center.z), Color.red);
-        Debug.DrawLine(new Vector3(min.x, min.y, center.z), new Vector3(min.x, vector.y, center.z), Color.red);
-        Debug.DrawLine(new Vector3(vector.x, min.y, center.z), new Vector3(vector.x, vector.y, center.z), Color.red);
-        Debug.DrawLine(new Vector3(min.x, vector.y, center.z), new Vector3(vector.x, vector.y, center.z), Color.red);
+        Vector3 max = b.center + b.extents;
+        Debug.DrawLine(new Vector3(min.x, min.y, center.z), new Vector3(max.x, min.y, center.z), Color.red);
+        Debug.DrawLine(new Vector3(min.x, min.y, center.z), new Vector3(min.x, max.y, center.z), Color.red);
+        Debug.DrawLine(new Vector3(max.x, min.y, center.z), new Vector3(max.x, max.y, center.z), Color.red);
+        Debug.DrawLine(new Vector3(min.x, max.y, center.z), new Vector3(max.x, max.y, center.z), Color.red);
     }
 
 }

@@ -39,7 +39,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     /// Mute counter. The listener stays paused while it is above zero, and Initialize resets it to
     /// 0.
     /// </summary>
-    int index = 0;
+    int muteCount = 0;
 
     AudioSource mMainAudioSource;
     AudioListener mListener;
@@ -66,7 +66,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     {
 
 
-        index = 0;
+        muteCount = 0;
         AddPool(_initCount);
         GetVolume();
     }
@@ -89,7 +89,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     {
         // Extra decrements push the counter below zero, so later increments pause again only once
         // it climbs back above zero.
-        if (++index > 0)
+        if (++muteCount > 0)
         {
             AudioListener.pause = true;
         }
@@ -97,7 +97,7 @@ public class SoundManager : MonoSingleton<SoundManager>
 
     public void DecrementMuteCounter()
     {
-        if (--index <= 0)
+        if (--muteCount <= 0)
         {
             AudioListener.pause = false;
         }

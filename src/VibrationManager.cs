@@ -9,77 +9,77 @@ public enum HapticTypes
     HeavySelection,
 }
 /// <summary>
-/// One camera-shake curve: fades in over fdInDur seconds, holds while sust is true, then fades out
-/// over fdOutDur seconds; Update returns the offset for the current frame.
+/// One camera-shake curve: fades in over fadeInDuration seconds, holds while sustain is true, then
+/// fades out over fadeOutDuration seconds; Update returns the offset for the current frame.
 /// </summary>
 public class ShakeInstance
 {
-    public ShakeInstance(float mag, float roug, float fadeIn, float fadeOut)
+    public ShakeInstance(float magnitude, float roughness, float fadeIn, float fadeOut)
     {
-        this.magnitude = mag;
-        this.fdOutDur = fadeOut;
-        this.fdInDur = fadeIn;
-        this.roughness = roug;
+        this.magnitude = magnitude;
+        this.fadeOutDuration = fadeOut;
+        this.fadeInDuration = fadeIn;
+        this.roughness = roughness;
         this.delOnDeActive = true;
 
-        this.roughMode = 1f;
-        this.magnMode = 1f;
+        this.roughnessMultiplier = 1f;
+        this.magnitudeMultiplier = 1f;
 
         // With no fade-in the shake starts at full strength (factor 1) and begins fading out on
         // the first Update.
-        if (this.fdInDur > 0.0f)
+        if (this.fadeInDuration > 0.0f)
         {
-            this.sust = true;
-            this.curFTCache = 0.0f;
+            this.sustain = true;
+            this.fadeFactor = 0.0f;
         }
         else
         {
-            this.sust = false;
-            this.curFTCache = 1.0f;
+            this.sustain = false;
+            this.fadeFactor = 1.0f;
         }
 
         // A random start offset into the noise, so shakes started together don't trace the same
         // path.
-        this.deltaTime = Random.Range(-100, 100);
+        this.noiseOffset = Random.Range(-100, 100);
     }
 
     public Vector3 Update()
     {
         // Once the fade-in factor reaches 1, sustain ends only if a fade-out duration is set;
         // otherwise the shake holds at full strength.
-        if (this.fdInDur > 0 && this.sust)
+        if (this.fadeInDuration > 0 && this.sustain)
         {
-            if (this.curFTCache < 1f)
+            if (this.fadeFactor < 1f)
             {
-                this.curFTCache += Time.deltaTime / this.fdInDur;
+                this.fadeFactor += Time.deltaTime / this.fadeInDuration;
             }
-            else if (this.fdOutDur > 0f)
+            else if (this.fadeOutDuration > 0f)
             {
-                this.sust = false;
+                this.sustain = false;
             }
         }
-        if (!this.sust)
+        if (!this.sustain)
         {
             // With no fade-out the factor drops straight to zero and the shake ends.
-            this.curFTCache = this.fdOutDur > 0f ? this.curFTCache - Time.deltaTime / this.fdOutDur : 0f;
+            this.fadeFactor = this.fadeOutDuration > 0f ? this.fadeFactor - Time.deltaTime / this.fadeOutDuration : 0f;
         }
-        if (this.sust)
+        if (this.sustain)
         {
-            this.deltaTime += Time.deltaTime * this.roughness * this.roughMode;
+            this.noiseOffset += Time.deltaTime * this.roughness * this.roughnessMultiplier;
         }
         else
         {
             // During fade-out the noise also slows, so the motion calms as well as shrinks.
-            this.deltaTime += Time.deltaTime * this.roughness * this.roughMode * this.curFTCache;
+            this.noiseOffset += Time.deltaTime * this.roughness * this.roughnessMultiplier * this.fadeFactor;
         }
 
         // PerlinNoise returns about 0..1; subtracting 0.5 centres each axis on zero, so offsets
         // lie roughly within ±0.5 × magnitude.
-        this.amt.x = Mathf.PerlinNoise(this.deltaTime, 0f) - 0.5f;
-        this.amt.y = Mathf.PerlinNoise(0f, this.deltaTime) - 0.5f;
-        this.amt.z = Mathf.PerlinNoise(this.deltaTime, this.deltaTime) - 0.5f;
+        this.noise.x = Mathf.PerlinNoise(this.noiseOffset, 0f) - 0.5f;
+        this.noise.y = Mathf.PerlinNoise(0f, this.noiseOffset) - 0.5f;
+        this.noise.z = Mathf.PerlinNoise(this.noiseOffset, this.noiseOffset) - 0.5f;
 
-        return this.amt * this.magnitude * this.magnMode * this.curFTCache;
+        return this.noise * this.magnitude * this.magnitudeMultiplier * this.fadeFactor;
 
     }
 
@@ -103,23 +103,23 @@ public class ShakeInstance
         get
         {
             // Stays active while sustaining, even if the fade factor has not yet risen above zero.
-            return this.curFTCache > 0.0f || this.sust;
+            return this.fadeFactor > 0.0f || this.sustain;
         }
     }
 
-    private Vector3 amt;
-    private float curFTCache;
+    private Vector3 noise;
+    private float fadeFactor;
     public bool delOnDeActive;
-    private float fdInDur;
-    private float fdOutDur;
+    private float fadeInDuration;
+    private float fadeOutDuration;
     public float magnitude;
-    public float magnMode;
+    public float magnitudeMultiplier;
     public float roughness;
-    public float roughMode;
+    public float roughnessMultiplier;
     public Vector3 Pos;
     public Vector3 Rot;
-    private float deltaTime;
-    private bool sust;
+    private float noiseOffset;
+    private bool sustain;
 }
 public class VibrationManager : MonoBehaviour
 {

@@ -457,7 +457,7 @@ public class PartsTests
     }
 
     // ---- ShakeInstance: fade in, sustain, fade out ----
-    static readonly FieldInfo Factor = typeof(ShakeInstance).GetField("curFTCache", BindingFlags.NonPublic | BindingFlags.Instance);
+    static readonly FieldInfo Factor = typeof(ShakeInstance).GetField("fadeFactor", BindingFlags.NonPublic | BindingFlags.Instance);
 
     static void Curve(string name, ShakeInstance shake, int maxFrames)
     {
