@@ -9,8 +9,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 6, "Components" and "ResourceManager / ScreenShotTool / ConfigBase / ByteArrayTool / Notifier /
-// CommonUtils.CanPlaceBlock": each on objects in the player loop, then the rules they rest on.
+// The components, ResourceManager, ScreenShotTool, ConfigBase, ByteArrayTool, Notifier and
+// CommonUtils.CanPlaceBlock: each on objects in the player loop, then the rules they rest on.
 public class ComponentsTests
 {
     static void F(int frames) { for (int i = 0; i < frames; i++) EngineHost.RunFrame(1f / 60); }

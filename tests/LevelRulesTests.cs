@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The rules the play jobs rest on, through Level, ColoredBlock and PlayerData in a started game (Level.Init
+// The rules play rests on, through Level, ColoredBlock and PlayerData in a started game (Level.Init
 // and the folds queue draw actions on GameDrawManager), and every level file.
 public class LevelRulesTests
 {

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 6, the parts Sound, SettingUI, HintUI/HintMessageBoxUI, TestUI, UICommonAnim_Fade/UICommonAnimation,
+// The parts Sound, SettingUI, HintUI/HintMessageBoxUI, TestUI, UICommonAnim_Fade/UICommonAnimation,
 // Logging and Camera shake: each through the started game, then the rules they rest on.
 public class PartsTests
 {

@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
-// Issue 4's jobs, played through the host as a player does them: typed taps and swipes on the shipped
+// Play through the host as a player does it: typed taps and swipes on the shipped
 // levels, asserting on what the log and dumps show and on PlayerPrefs.
 public class PlayTests
 {

@@ -5,7 +5,7 @@ using Assets.Script.Common.StateMachine;
 using UnityEngine;
 using Xunit;
 
-// The rules that need no started game (issue 2, "Tests").
+// The rules that need no started game.
 public class RulesTests
 {
     static readonly List<string> calls = new List<string>();

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Every registered screen opens from its view in a started game and closes again (issue 3, "Tests").
+// Every registered screen opens from its view in a started game and closes again.
 public class ScreensTests
 {
     static readonly string[] screens = { "MenuUI", "LevelsUI", "GameUI", "GameOverUI", "HintUI", "HintMessageBoxUI",

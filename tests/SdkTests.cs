@@ -6,7 +6,7 @@ using AndroidSdk;
 using UnityEngine;
 using Xunit;
 
-// Issue 5's jobs: from the game's start through the host to the SDK stand-in ("[SDK] ..." lines) and
+// The SDK's part, from the game's start through the host to the SDK stand-in ("[SDK] ..." lines) and
 // its answers back; then the rules they rest on.
 public class SdkTests
 {
